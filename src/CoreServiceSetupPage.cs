@@ -1,6 +1,6 @@
 namespace AdministrationTool
 {
-    using SeeTec.TextResources;
+    using SolneDor.TextResources;
     using System;
     using System.ComponentModel;
     using System.Drawing;

@@ -1,8 +1,8 @@
 using AdministrationTool.Configuration;
 
-using SeeTec.Base;
-using SeeTec.BusinessLogic;
-using SeeTec.TextResources;
+using SolneDor.Base;
+using SolneDor.BusinessLogic;
+using SolneDor.TextResources;
 
 using System;
 using System.Collections.Generic;

@@ -5,8 +5,8 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 
-using SeeTec.Base;
-using SeeTec.TextResources;
+using SolneDor.Base;
+using SolneDor.TextResources;
 
 namespace AdministrationTool
 {
@@ -20,7 +20,7 @@ namespace AdministrationTool
         private static readonly ILogger Log = LoggerFactory.GetLogger(typeof(PerformMaxDBAddVolume));
         public bool ErrorDuringAddVolume = true;
         public bool Cancel;
-        public string TempDir = FileUtils.CombinePath(Environment.GetEnvironmentVariable("SeeTecDB"));
+        public string TempDir = FileUtils.CombinePath(Environment.GetEnvironmentVariable("SolneDorDB"));
 
         private long _dbSize;
 
@@ -47,14 +47,14 @@ namespace AdministrationTool
         }
 
         /// <summary>
-        /// Runs on the worker thread. With no SeeTecDB variable or no dbmcli.exe, nothing is done
+        /// Runs on the worker thread. With no SolneDorDB variable or no dbmcli.exe, nothing is done
         /// and ErrorDuringAddVolume stays true.
         /// </summary>
         private void AddVolumeMaxDBBackgroundWorker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             try
             {
-                string seeTecDbPath = Environment.GetEnvironmentVariable("SeeTecDB");
+                string seeTecDbPath = Environment.GetEnvironmentVariable("SolneDorDB");
                 if (!string.IsNullOrEmpty(seeTecDbPath))
                 {
                     string dbmcli_File = FileUtils.CombinePath(seeTecDbPath, "programs", "pgm", "dbmcli.exe");
@@ -71,7 +71,7 @@ namespace AdministrationTool
                         // files give "DISKD0004".
                         string newDiskFileName = string.Format("DISKD{0:0000}", diskFiles.Length + 1);
 
-                        string param1 = "-d SeeTec -u dbm,DBM_PASSWORD_PLACEHOLDER param_directget MAXDATAVOLUMES";
+                        string param1 = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER param_directget MAXDATAVOLUMES";
                         process.StartInfo.Arguments = param1;
                         process.Start();
                         StringBuilder param1_output = new StringBuilder();
@@ -108,7 +108,7 @@ namespace AdministrationTool
                         {
                             // Reuses the same Process with new arguments. The size argument is
                             // _dbSize × 1024 / 8, so 1024 gives 131072.
-                            param1 = string.Format("-d SeeTec -u dbm,DBM_PASSWORD_PLACEHOLDER db_addvolume DATA \"{0}\" F {1}", FileUtils.CombinePath(seeTecDbPath, newDiskFileName), _dbSize * 1024 / 8);
+                            param1 = string.Format("-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER db_addvolume DATA \"{0}\" F {1}", FileUtils.CombinePath(seeTecDbPath, newDiskFileName), _dbSize * 1024 / 8);
                             process.StartInfo.Arguments = param1;
                             process.Start();
                             process.WaitForExit();

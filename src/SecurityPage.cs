@@ -6,8 +6,8 @@ using System.IO.Abstractions;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Windows.Forms;
-using SeeTec.Base;
-using SeeTec.TextResources;
+using SolneDor.Base;
+using SolneDor.TextResources;
 
 namespace AdministrationTool
 {

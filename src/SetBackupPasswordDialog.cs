@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using SeeTec.TextResources;
+using SolneDor.TextResources;
 
 namespace AdministrationTool
 {

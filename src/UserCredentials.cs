@@ -2,9 +2,9 @@ using System;
 using System.IO;
 using System.Text;
 using System.Xml.Serialization;
-using SeeTec.Base;
-using SeeTec.Base.Configuration;
-using SeeTec.Base.Cryptography;
+using SolneDor.Base;
+using SolneDor.Base.Configuration;
+using SolneDor.Base.Cryptography;
 
 namespace AdministrationTool
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using TextResources = SeeTec.TextResources;
+using TextResources = SolneDor.TextResources;
 
 namespace AdministrationTool
 {

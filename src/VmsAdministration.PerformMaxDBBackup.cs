@@ -2,9 +2,9 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
-using SeeTec.Base;
-using SeeTec.BusinessLogic;
-using TextResources = SeeTec.TextResources;
+using SolneDor.Base;
+using SolneDor.BusinessLogic;
+using TextResources = SolneDor.TextResources;
 
 namespace AdministrationTool
 {
@@ -16,14 +16,14 @@ namespace AdministrationTool
   {
     /// <summary>
     /// Starts as true, so any path that never reaches the success branch reports failure. This
-    /// includes the early return when SeeTecDB or dbmcli.exe is missing.
+    /// includes the early return when SolneDorDB or dbmcli.exe is missing.
     /// </summary>
     public bool ErrorDuringBackup = true;
     private static readonly ILogger Log = LoggerFactory.GetLogger(typeof (PerformMaxDBBackup));
     private readonly Timer _runtimeTimer = new Timer();
     private long _runtime;
     public bool Cancel;
-    public string TempDir = FileUtils.CombinePath(Environment.GetEnvironmentVariable("SeeTecDB"),
+    public string TempDir = FileUtils.CombinePath(Environment.GetEnvironmentVariable("SolneDorDB"),
                                                   "backup", "temp");
 
     public PerformMaxDBBackup()
@@ -51,7 +51,7 @@ namespace AdministrationTool
     {
       try
       {
-        string seeTecDb = Environment.GetEnvironmentVariable("SeeTecDB");
+        string seeTecDb = Environment.GetEnvironmentVariable("SolneDorDB");
 
         // Returns without touching ErrorDuringBackup, which therefore stays true.
         if (string.IsNullOrEmpty(seeTecDb) || !File.Exists(FileUtils.CombinePath(seeTecDb, "programs", "pgm", "dbmcli.exe")))
@@ -66,8 +66,8 @@ namespace AdministrationTool
                         DateTime.Now.Day.ToString("00") + "." + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") +
                         ".zip");
         // 86400 seconds allows the backup up to 24 hours. The archive goes into the backup folder
-        // under SeeTecDB.
-        Error error = InstallationManager.GetInstance().GetInstallation(VmsAdministration.InstallationGuid).EntityAgent.StartBackup(FileUtils.CombinePath(Environment.GetEnvironmentVariable("SeeTecDB"),
+        // under SolneDorDB.
+        Error error = InstallationManager.GetInstance().GetInstallation(VmsAdministration.InstallationGuid).EntityAgent.StartBackup(FileUtils.CombinePath(Environment.GetEnvironmentVariable("SolneDorDB"),
                                        "backup"), zipFileName, true, VmsTimeout.FromSeconds(86400));
         if (error != Error.OK)
         {

@@ -4,10 +4,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
-using SeeTec.Base;
-using SeeTec.TextResources;
+using SolneDor.Base;
+using SolneDor.TextResources;
 using ICSharpCode.SharpZipLib.Zip;
-using SeeTec.BusinessLogic;
+using SolneDor.BusinessLogic;
 
 namespace AdministrationTool
 {
@@ -29,7 +29,7 @@ namespace AdministrationTool
     /// The whole folder is deleted after a restore and on most failures, so nothing else belongs in
     /// it.
     /// </summary>
-    public string TempDir = FileUtils.CombinePath(Environment.GetEnvironmentVariable("SeeTecDB"),
+    public string TempDir = FileUtils.CombinePath(Environment.GetEnvironmentVariable("SolneDorDB"),
                                                   "backup", "temp");
     private string _restoreFile;
 
@@ -66,7 +66,7 @@ namespace AdministrationTool
       #region unzip
       try
       {
-        string seeTecDb = Environment.GetEnvironmentVariable("SeeTecDB");
+        string seeTecDb = Environment.GetEnvironmentVariable("SolneDorDB");
 
         if (string.IsNullOrEmpty(seeTecDb))
         {
@@ -219,7 +219,7 @@ namespace AdministrationTool
         // Only the first listed file is registered. With several files in TempDir, the choice
         // depends on the order GetFiles returns.
         var backupFilePath = backupFiles[0];
-        var addMedium =  "-d SeeTec -u dbm,DBM_PASSWORD_PLACEHOLDER medium_put completeF \"" +
+        var addMedium =  "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER medium_put completeF \"" +
                         backupFilePath + "\"" + " FILE DATA 0 8 YES";
         process.StartInfo.Arguments =
           addMedium;
@@ -249,7 +249,7 @@ namespace AdministrationTool
 
         #region recover maxDB
 
-        var restoreParamArguments = "-d SeeTec -u dbm,DBM_PASSWORD_PLACEHOLDER -uUTL -i \"" +
+        var restoreParamArguments = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER -uUTL -i \"" +
           FileUtils.CombinePath(TempDir, "recover.param") + "\"";
 
         process.StartInfo.Arguments = restoreParamArguments;
@@ -278,7 +278,7 @@ namespace AdministrationTool
 
         // The steps from here on do not set the error flag themselves. It is still true, so their
         // failures report as a failed restore.
-        process.StartInfo.Arguments = "-d SeeTec -u dbm,DBM_PASSWORD_PLACEHOLDER medium_delete completeF";
+        process.StartInfo.Arguments = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER medium_delete completeF";
 
         process.Start();
         process.WaitForExit();
@@ -300,7 +300,7 @@ namespace AdministrationTool
         #endregion
 
         #region set Log rights
-        var setLogAuto = "-d SeeTec -u dbm,DBM_PASSWORD_PLACEHOLDER util_execute SET LOG AUTO OVERWRITE ON";
+        var setLogAuto = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER util_execute SET LOG AUTO OVERWRITE ON";
 
         process.StartInfo.Arguments = setLogAuto;
         process.Start();
@@ -321,7 +321,7 @@ namespace AdministrationTool
         #endregion
 
         #region Mark the database as online
-        var setDbOnline = "-d SeeTec -u dbm,DBM_PASSWORD_PLACEHOLDER db_online";
+        var setDbOnline = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER db_online";
 
         process.StartInfo.Arguments = setDbOnline;
         process.Start();
@@ -352,7 +352,7 @@ namespace AdministrationTool
         process.StartInfo.RedirectStandardOutput = true;
 
         process.StartInfo.Arguments =
-          "-d SeeTec -u dbm,DBM_PASSWORD_PLACEHOLDER -uSQL dba,DBA_PASSWORD_PLACEHOLDER sql_execute update s_entity set syncID=null";
+          "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER -uSQL dba,DBA_PASSWORD_PLACEHOLDER sql_execute update s_entity set syncID=null";
         process.Start();
         string output = process.StandardOutput.ReadToEnd();
         process.WaitForExit();
@@ -373,7 +373,7 @@ namespace AdministrationTool
         //set syncID of s_blob to null
 
         process.StartInfo.Arguments =
-          "-d SeeTec -u dbm,DBM_PASSWORD_PLACEHOLDER -uSQL dba,DBA_PASSWORD_PLACEHOLDER sql_execute update s_blob set syncID=null";
+          "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER -uSQL dba,DBA_PASSWORD_PLACEHOLDER sql_execute update s_blob set syncID=null";
         process.Start();
         output = process.StandardOutput.ReadToEnd();
         process.WaitForExit();
@@ -395,7 +395,7 @@ namespace AdministrationTool
         #region set syncID of s_password to null
 
         process.StartInfo.Arguments =
-          "-d SeeTec -u dbm,DBM_PASSWORD_PLACEHOLDER -uSQL dba,DBA_PASSWORD_PLACEHOLDER sql_execute update s_password set syncID=null";
+          "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER -uSQL dba,DBA_PASSWORD_PLACEHOLDER sql_execute update s_password set syncID=null";
         process.Start();
         output = process.StandardOutput.ReadToEnd();
         process.WaitForExit();

@@ -3,8 +3,8 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
-using SeeTec.Base;
-using TextResources = SeeTec.TextResources;
+using SolneDor.Base;
+using TextResources = SolneDor.TextResources;
 
 namespace AdministrationTool
 {
@@ -20,7 +20,7 @@ namespace AdministrationTool
     public bool ErrorDuringSetCache = true;
     private static readonly ILogger Log = LoggerFactory.GetLogger(typeof (PerformMaxDBSetCache));
     public bool Cancel;
-    public string TempDir = FileUtils.CombinePath(Environment.GetEnvironmentVariable("SeeTecDB"));
+    public string TempDir = FileUtils.CombinePath(Environment.GetEnvironmentVariable("SolneDorDB"));
     private long _cacheSize;
 
     /// <summary>
@@ -42,8 +42,8 @@ namespace AdministrationTool
     {
       try
       {
-        string seeTecDb = Environment.GetEnvironmentVariable("SeeTecDB");
-        // Missing SeeTecDB or dbmcli.exe returns quietly, with no log entry.
+        string seeTecDb = Environment.GetEnvironmentVariable("SolneDorDB");
+        // Missing SolneDorDB or dbmcli.exe returns quietly, with no log entry.
         if (string.IsNullOrEmpty(seeTecDb))
         {
           return;
@@ -69,7 +69,7 @@ namespace AdministrationTool
         // Converts MB to 8 KB pages with integer math on long. For example, 512 MB becomes 512 *
         // 1024 / 8 = 65536 pages, and 1 MB becomes 128.
         var setCacheSize =
-          $"-d SeeTec -u dbm,DBM_PASSWORD_PLACEHOLDER param_directput CACHE_SIZE {this._cacheSize * 1024 / 8}";
+          $"-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER param_directput CACHE_SIZE {this._cacheSize * 1024 / 8}";
 
         process.StartInfo.Arguments = setCacheSize;
         process.Start();

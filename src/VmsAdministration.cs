@@ -15,7 +15,6 @@ namespace AdministrationTool
     using SolneDor.BusinessLogic;
     using SolneDor.BusinessLogic.HeavyweightEntities;
     using SolneDor.ImageResources;
-    using SolneDor.TextResources.Properties;
     using User = SolneDor.BusinessLogic.HeavyweightEntities.User;
 
     public partial class VmsAdministration : Form

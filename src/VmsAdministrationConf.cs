@@ -1,8 +1,8 @@
 using System.Globalization;
 using System.IO;
 using System.Reflection;
-using SeeTec.Base;
-using SeeTec.Base.Configuration;
+using SolneDor.Base;
+using SolneDor.Base.Configuration;
 
 namespace AdministrationTool
 {

@@ -1,9 +1,9 @@
 using System;
-using SeeTec.Base;
-using SeeTec.Base.Configuration;
+using SolneDor.Base;
+using SolneDor.Base.Configuration;
 using System.Xml;
 using System.IO;
-using SeeTec.TextResources;
+using SolneDor.TextResources;
 
 namespace AdministrationTool.Configuration
 {

@@ -5,9 +5,9 @@ using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.ServiceProcess;
-using SeeTec.Base;
-using SeeTec.Base.Configuration;
-using SeeTec.TextResources;
+using SolneDor.Base;
+using SolneDor.Base.Configuration;
+using SolneDor.TextResources;
 
 namespace AdministrationTool.Configuration
 {
@@ -232,7 +232,7 @@ namespace AdministrationTool.Configuration
         {
             // Without this environment variable the database counts as absent. With it, either the
             // programs or the indep_prog subfolder is enough.
-            String maxDbInstallDir = Environment.GetEnvironmentVariable("SeeTecDB");
+            String maxDbInstallDir = Environment.GetEnvironmentVariable("SolneDorDB");
             if (String.IsNullOrEmpty(maxDbInstallDir))
             {
                 Log.Info("CheckIfDatabaseExistsAndReadConfig", " Can't find environment variable of MaxDB, assume that it isn't installed.");

@@ -1,9 +1,8 @@
 using System;
 using System.IO;
-using System.IO.Abstractions.Wrappers;
 using System.Xml.Serialization;
-using SeeTec.Base;
-using SeeTec.Base.Configuration;
+using SolneDor.Base;
+using SolneDor.Base.Configuration;
 using AdministrationTool.DataAccess;
 
 namespace AdministrationTool.Configuration

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using SeeTec.Base;
+using SolneDor.Base;
 
 namespace AdministrationTool.DataAccess
 {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Xml;
-using SeeTec.Base;
+using SolneDor.Base;
 
 namespace AdministrationTool.DataAccess
 {
