@@ -141,6 +141,7 @@ namespace AdministrationTool
             this.schließenToolStripMenuItem.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
             this.schließenToolStripMenuItem.ForeColor = System.Drawing.Color.Silver;
             this.schließenToolStripMenuItem.Name = "schließenToolStripMenuItem";
+            this.schließenToolStripMenuItem.Click += new System.EventHandler(this.SchließenToolStripMenuItem_Click);
             // 
             // tabControl1
             // 

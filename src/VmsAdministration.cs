@@ -873,6 +873,16 @@ namespace AdministrationTool
             }
         }
 
+        /// <summary>
+        /// Removes the tab under the context menu; a click on its tree node adds it again.
+        /// </summary>
+        private void SchließenToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.tabControl1.TabPages.RemoveAt(this._contextTabIndex);
+        }
+
+        private int _contextTabIndex;
+
         private void ContextMenuStrip1_Opening(object sender, CancelEventArgs e)
         {
             Point point = Control.MousePosition;
@@ -888,6 +898,7 @@ namespace AdministrationTool
                     if (tabControl1.GetTabRect(i).Contains(this.tabControl1.PointToClient(point)))
                     {
                         showContext = true;
+                        this._contextTabIndex = i;
                         break;
                     }
                 }
