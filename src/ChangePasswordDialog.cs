@@ -75,7 +75,7 @@ namespace AdministrationTool
             }
             else if (this.NeedSecurePass && (!IsSecure(this.Pass) || (this.NeedSecondPass && !IsSecure(this.Pass2))))
             {
-                message = Resource1.PasswordCheck_Validation_InvalidPassword;
+                message = "The password needs at least 8 characters with an upper case letter, a lower case letter and a digit.";
             }
 
             return message == null;

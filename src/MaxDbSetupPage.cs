@@ -152,12 +152,13 @@ namespace AdministrationTool
                         proc.Start();
 
                         var processOutput = new System.Text.StringBuilder();
-                        // ReadToEnd runs before the exit check so the child never blocks on a full
-                        // output pipe; the loop repeats while the process is still running.
-                        while (!proc.HasExited)
+                        // ReadToEnd runs at least once and before the exit check, so output of a
+                        // quick child is not lost and the child never blocks on a full output pipe.
+                        do
                         {
                             processOutput.Append(proc.StandardOutput.ReadToEnd());
                         }
+                        while (!proc.HasExited);
 
                         string output = processOutput.ToString();
 
@@ -186,10 +187,11 @@ namespace AdministrationTool
                         proc.Start();
 
                         processOutput = new System.Text.StringBuilder();
-                        while (!proc.HasExited)
+                        do
                         {
                             processOutput.Append(proc.StandardOutput.ReadToEnd());
                         }
+                        while (!proc.HasExited);
 
                         output = processOutput.ToString();
 
@@ -211,10 +213,10 @@ namespace AdministrationTool
                                         string usedPages = volumeAttributes[2].Split('=')[1].Trim();
                                         try
                                         {
-                                            // Each used page adds 1024 to the total, so the MB
-                                            // shown below equal used pages / 1024 with the
-                                            // remainder dropped: 3072 pages show 3 MB.
-                                            usedSpaceInKiloBytes += Convert.ToInt64(usedPages) * 1024;
+                                            // A page holds 8 KB, as for the cache size, so the MB
+                                            // shown below equal used pages * 8 / 1024 with the
+                                            // remainder dropped: 384 pages show 3 MB.
+                                            usedSpaceInKiloBytes += Convert.ToInt64(usedPages) * 8;
                                         }
                                         catch (Exception)
                                         {
@@ -230,7 +232,7 @@ namespace AdministrationTool
                                 // Convert from KB to MB
                                 try
                                 {
-                                    long usedSpaceInMegaBytes = usedSpaceInKiloBytes / 1024 / 1024;
+                                    long usedSpaceInMegaBytes = usedSpaceInKiloBytes / 1024;
                                     _hdSizeString = usedSpaceInMegaBytes + " MB";
                                     SetHdSizeLabel();
                                 }

@@ -77,10 +77,11 @@ namespace AdministrationTool
                         StringBuilder param1_output = new StringBuilder();
                         // Reads output until the process exits; this query must finish before its
                         // exit code is read below.
-                        while (!process.HasExited)
+                        do
                         {
                             param1_output.Append(process.StandardOutput.ReadToEnd());
                         }
+                        while (!process.HasExited);
 
                         int maxDataVolume;
                         try
