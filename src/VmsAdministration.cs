@@ -917,7 +917,8 @@ namespace AdministrationTool
             }
             else
             {
-                this.contextMenuStrip1.Show();
+                // The menu is already opening here; showing it again from its own Opening handler
+                // raises Opening again without end under Mono.
                 this.contextMenuStrip1.Enabled = true;
             }
         }
@@ -1324,8 +1325,10 @@ namespace AdministrationTool
             try
             {
                 // Adding these items to the panel menu moves them out of their current menu, since
-                // a ToolStripItem has a single owner.
+                // a ToolStripItem has a single owner. Mono keeps the old owner's entry, so the about
+                // item is removed from the help menu first.
                 this.ContextMenuStripConfigPanel.Items.Add(this.fileToolStripMenuItem);
+                this.helpToolStripMenuItem.DropDownItems.Remove(this.aboutToolStripMenuItem);
                 this.ContextMenuStripConfigPanel.Items.Add(this.aboutToolStripMenuItem);
             }
             catch
