@@ -245,8 +245,8 @@ namespace SolneDor.BusinessLogic
         }
 
         /// <summary>
-        /// Stores the new password and clears the must-change flag. The second password and the
-        /// salt are not kept by the stand-in.
+        /// Stores the new password and the second one (none when null) and clears the must-change
+        /// flag. The salt is not kept by the stand-in.
         /// </summary>
         public Error SetPasswordWithPlainPass(int id, string password, string password2, string salt, bool plain, VmsTimeout timeout)
         {
@@ -258,6 +258,15 @@ namespace SolneDor.BusinessLogic
             }
 
             element.SetAttribute("password", password);
+            if (password2 == null)
+            {
+                element.RemoveAttribute("password2");
+            }
+            else
+            {
+                element.SetAttribute("password2", password2);
+            }
+
             element.SetAttribute("mustChange", "false");
             CoreState.Save(state);
             return Error.OK;
@@ -266,8 +275,8 @@ namespace SolneDor.BusinessLogic
 
     /// <summary>
     /// The stand-in core server's state file: a root element with port, backupPassword and
-    /// estimatedDays, and a user element per user (id, name, password, forceSecure, mustChange;
-    /// a flag is set only when it reads "true").
+    /// estimatedDays, and a user element per user (id, name, password, password2 when one is set,
+    /// forceSecure, mustChange; a flag is set only when it reads "true").
     /// </summary>
     internal static class CoreState
     {
