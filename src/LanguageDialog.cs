@@ -14,6 +14,10 @@ namespace AdministrationTool
 
         private ComboBox languageComboBox;
 
+        private CultureInfo _presetCulture;
+
+        private int _presetIndex = -1;
+
         #endregion
 
         #region Constructor
@@ -28,12 +32,18 @@ namespace AdministrationTool
         #region Properties
 
         /// <summary>
-        /// Null stands for the Windows default. A culture of another language selects it too.
+        /// Null stands for the Windows default. A culture of another language selects it too; while
+        /// the entry it selected stays chosen, the culture set is given back unchanged.
         /// </summary>
         public CultureInfo Culture
         {
             get
             {
+                if (this.languageComboBox.SelectedIndex == this._presetIndex)
+                {
+                    return this._presetCulture;
+                }
+
                 switch (this.languageComboBox.SelectedIndex)
                 {
                     case 1: return new CultureInfo("en-US");
@@ -44,7 +54,9 @@ namespace AdministrationTool
             set
             {
                 string language = value?.TwoLetterISOLanguageName;
-                this.languageComboBox.SelectedIndex = language == "en" ? 1 : language == "de" ? 2 : 0;
+                this._presetCulture = value;
+                this._presetIndex = language == "en" ? 1 : language == "de" ? 2 : 0;
+                this.languageComboBox.SelectedIndex = this._presetIndex;
             }
         }
 
