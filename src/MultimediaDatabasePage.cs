@@ -362,10 +362,6 @@ namespace AdministrationTool
                     }
                 }
             }
-            if (Zones.Count > 2)
-            {
-                removeZoneButton.Enabled = true;
-            }
             zoneDialog.Dispose();
         }
 
