@@ -3,7 +3,6 @@ namespace AdministrationTool
     using System;
     using System.Diagnostics;
     using System.Runtime.InteropServices;
-    using System.Text.RegularExpressions;
     using SolneDor.Base;
 
     /// <summary>
@@ -63,7 +62,7 @@ namespace AdministrationTool
         public void ReConfigureService()
         {
             string account = this._conf.CredentialsChecked
-                ? "obj= " + Quote(this._conf.Credentials.User) + " password= " + Quote(this._conf.Credentials.NASPassPlain)
+                ? "obj= " + SecurityPage.QuoteArgument(this._conf.Credentials.User) + " password= " + SecurityPage.QuoteArgument(this._conf.Credentials.NASPassPlain)
                 : "obj= LocalSystem";
             try
             {
@@ -85,15 +84,6 @@ namespace AdministrationTool
         #endregion
 
         #region Private Methods
-
-        /// <summary>
-        /// Quotes one command line argument: backslashes before a quote and at the end are doubled,
-        /// quotes are escaped.
-        /// </summary>
-        private static string Quote(string value)
-        {
-            return "\"" + Regex.Replace(Regex.Replace(value ?? string.Empty, "(\\\\*)\"", "$1$1\\\""), "(\\\\+)$", "$1$1") + "\"";
-        }
 
         [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
         private static extern bool LogonUser(string user, string domain, string password, int logonType, int logonProvider, out IntPtr token);

@@ -194,7 +194,7 @@ namespace AdministrationTool
         /// <summary>
         /// Wraps a value in quotes so that it is passed as a single command line argument.
         /// </summary>
-        private static string QuoteArgument(string value)
+        internal static string QuoteArgument(string value)
         {
             var builder = new StringBuilder("\"");
             int backslashes = 0;
