@@ -3,7 +3,6 @@ namespace AdministrationTool
     using SolneDor.TextResources;
     using System;
     using System.Drawing;
-    using System.Globalization;
     using System.Windows.Forms;
 
     /// <summary>
@@ -74,12 +73,7 @@ namespace AdministrationTool
 
         private void PortTextBox_TextChanged(object sender, EventArgs e)
         {
-            double port;
-            bool valid = double.TryParse(this.portTextBox.Text, NumberStyles.Integer, CultureInfo.CurrentCulture, out port)
-                && port >= 1 && port <= 65535;
-            this.portTextBox.BackColor = valid ? Color.Empty : Color.Red;
-            this.warningPortLabel.Visible = !valid;
-            if (valid)
+            if (OPCPage.CheckPort(this.portTextBox, this.warningPortLabel))
             {
                 this.MainCoreCommunicationPageChangedHandler?.Invoke();
             }

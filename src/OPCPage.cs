@@ -44,14 +44,23 @@ namespace AdministrationTool
 
         #region Private Methods
 
-        private void OpcPortTextBox_TextChanged(object sender, EventArgs e)
+        /// <summary>
+        /// The port check of the other pages: a whole number from 1 to 65535, else the box turns red
+        /// and the warning shows.
+        /// </summary>
+        internal static bool CheckPort(TextBox portTextBox, Label warningPortLabel)
         {
             double port;
-            bool valid = double.TryParse(this.opcPortTextBox.Text, NumberStyles.Integer, CultureInfo.CurrentCulture, out port)
+            bool valid = double.TryParse(portTextBox.Text, NumberStyles.Integer, CultureInfo.CurrentCulture, out port)
                 && port >= 1 && port <= 65535;
-            this.opcPortTextBox.BackColor = valid ? Color.Empty : Color.Red;
-            this.warningPortLabel.Visible = !valid;
-            if (valid)
+            portTextBox.BackColor = valid ? Color.Empty : Color.Red;
+            warningPortLabel.Visible = !valid;
+            return valid;
+        }
+
+        private void OpcPortTextBox_TextChanged(object sender, EventArgs e)
+        {
+            if (CheckPort(this.opcPortTextBox, this.warningPortLabel))
             {
                 this.OPCServiceSetupPageChangedHandler?.Invoke();
             }
