@@ -32,7 +32,7 @@ namespace AdministrationTool
 
         /// <summary>
         /// A "DOMAIN\user" is split; a plain user name is looked up on this machine ("."). False
-        /// when the account is refused or LogonUser can't be called (always under Mono).
+        /// when the account is refused or LogonUser can't be called.
         /// </summary>
         public static bool ValidateUsernameAndPassword(string user, string password)
         {

@@ -133,24 +133,28 @@ namespace AdministrationTool.Tests
         }
 
         [Fact]
-        public void RestoreOfTheBackupBringsTheVolumeBackAndRemovesTheTemporaryFolder()
+        public void RestoreOfTheBackupBringsEveryVolumeBackAndRemovesTheTemporaryFolder()
         {
-            string disk = Path.Combine(TestEnvironment.Db, "DISKD0001");
+            string disk = Path.Combine(TestEnvironment.Db, "DISKD0001"), disk2 = Path.Combine(TestEnvironment.Db, "DISKD0002");
             byte[] content = File.ReadAllBytes(disk);
             string zip = null;
+            File.WriteAllText(disk2, "second volume");
             LoggedOn(guid => zip = Backup());
             try
             {
                 File.WriteAllText(disk, "changed");
+                File.WriteAllText(disk2, "changed");
                 var dlg = new PerformMaxDBRestore(zip);
                 TestEnvironment.Call(dlg, "RestoreMaxDBBackgroundWorker_DoWork", null, null);
                 Assert.False(dlg.ErrorDuringRestore);
                 Assert.Equal(content, File.ReadAllBytes(disk));
+                Assert.Equal("second volume", File.ReadAllText(disk2));
                 Assert.False(Directory.Exists(dlg.TempDir));
             }
             finally
             {
                 File.WriteAllBytes(disk, content);
+                File.Delete(disk2);
                 File.Delete(zip);
             }
         }

@@ -124,7 +124,7 @@ namespace AdministrationTool.Tests
         }
 
         [Fact]
-        public void StoredCredentialsAreEncryptedFillThePageAndUncheckedSaveDeletesThemAndResetsTheService()
+        public void StoredCredentialsAreEncryptedFillThePageAndSaveStoresAValidAccountOrDeletesThemAndResetsTheService()
         {
             Restoring(() =>
             {
@@ -139,10 +139,18 @@ namespace AdministrationTool.Tests
                     Assert.Equal(@"NAS\rec", page.userTextBox.Text);
                     Assert.Equal("Pa$$w0rd!", page.passwordTextBox.Text);
 
-                    // Under Mono every account is refused: Check answers that the user does not exist.
+                    // The account stand-in knows STORAGE\nasuser and recorder (stubs/install/accounts).
                     Assert.False(NasHandling.ValidateUsernameAndPassword(page.userTextBox.Text, page.passwordTextBox.Text));
+                    Assert.False(NasHandling.ValidateUsernameAndPassword("recorder", "Share \"pass\" 1"));
 
                     var tab = OpenMdsTab(form);
+                    page.userTextBox.Text = @"STORAGE\nasuser";
+                    page.passwordTextBox.Text = "Share \"pass\" 1";
+                    Call(form, "SaveToolStripMenuItem_Click", null, EventArgs.Empty);
+                    Assert.DoesNotContain("*", tab.Text);
+                    Assert.Equal(@"STORAGE\nasuser", UserCredentials.Load().User);
+                    Assert.Equal(new[] { @"obj=STORAGE\nasuser", "password=Share \"pass\" 1" }, File.ReadAllLines(MdsService));
+
                     page.userPasswordCheckBox.Checked = false;
                     Call(form, "SaveToolStripMenuItem_Click", null, EventArgs.Empty);
                     Assert.DoesNotContain("*", tab.Text);

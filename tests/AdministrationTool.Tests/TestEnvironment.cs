@@ -49,6 +49,7 @@ namespace AdministrationTool.Tests
             Environment.SetEnvironmentVariable("SolneDorINSTALL", Install);
             Environment.SetEnvironmentVariable("SolneDorDB", Db);
             Environment.SetEnvironmentVariable("STANDIN_SCM", Scm);
+            Environment.SetEnvironmentVariable("STANDIN_ACCOUNTS", Path.Combine(Install, "accounts"));
             Environment.SetEnvironmentVariable("PATH", Path.Combine(repo, "stubs", "bin") + ":" + Environment.GetEnvironmentVariable("PATH"));
             // VmsAdministrationConf drops the leading '/' of the assembly path.
             Environment.CurrentDirectory = "/";

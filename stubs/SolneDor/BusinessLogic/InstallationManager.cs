@@ -1,6 +1,8 @@
 // Stand-in for the client of the core server (installations, entity and auth agents). The core
 // server itself is a plain stand-in in this file: its state lives in the installation's
-// conf/core-standin.xml, read on every call and written back on every change.
+// conf/core-standin.xml, read on every call and written back on every change. A backup is a zip
+// with one entry, the backup medium: a zip of every DISKD* volume of the database folder, which the
+// stand-in dbmcli's db_activate recover restores.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -201,18 +203,20 @@ namespace SolneDor.BusinessLogic
         }
 
         /// <summary>
-        /// Zips the DISKD* volumes of the database folder (SolneDorDB) into folder/fileName.
+        /// Writes folder/fileName, replacing an archive of that name, as a zip with one entry: the
+        /// backup medium, itself a zip of the DISKD* volumes of the database folder (SolneDorDB).
         /// </summary>
         public Error StartBackup(string folder, string fileName, bool wait, VmsTimeout timeout)
         {
             try
             {
                 Directory.CreateDirectory(folder);
-                using (ZipArchive zip = ZipFile.Open(FileUtils.CombinePath(folder, fileName), ZipArchiveMode.Create))
+                using (var zip = new ZipArchive(File.Create(FileUtils.CombinePath(folder, fileName)), ZipArchiveMode.Create))
+                using (var medium = new ZipArchive(zip.CreateEntry(Path.GetFileNameWithoutExtension(fileName)).Open(), ZipArchiveMode.Create))
                 {
                     foreach (string file in Directory.GetFiles(Environment.GetEnvironmentVariable("SolneDorDB"), "DISKD*"))
                     {
-                        zip.CreateEntryFromFile(file, Path.GetFileName(file));
+                        medium.CreateEntryFromFile(file, Path.GetFileName(file));
                     }
                 }
 
