@@ -143,6 +143,9 @@ namespace AdministrationTool.Tests
                     Assert.False(NasHandling.ValidateUsernameAndPassword(page.userTextBox.Text, page.passwordTextBox.Text));
                     Assert.False(NasHandling.ValidateUsernameAndPassword("recorder", "Share \"pass\" 1"));
 
+                    // Checked before saving: a refused account would make the save path show a message box.
+                    Assert.True(NasHandling.ValidateUsernameAndPassword(@"STORAGE\nasuser", "Share \"pass\" 1"));
+
                     var tab = OpenMdsTab(form);
                     page.userTextBox.Text = @"STORAGE\nasuser";
                     page.passwordTextBox.Text = "Share \"pass\" 1";
