@@ -59,8 +59,9 @@ namespace AdministrationTool
         public Label labelCSSWarning;
 
         /// <summary>
-        /// The worker starts before the texts are set, so cacheSizeLabel and hdSizeLabel begin with
-        /// their error texts and are replaced only when the worker reads real values.
+        /// The worker starts when the page is loaded, after the texts are set and once its window
+        /// handle exists, so cacheSizeLabel and hdSizeLabel begin with their error texts and are
+        /// replaced through Invoke only when the worker reads real values.
         /// </summary>
         public MaxDbSetupPage()
         {
@@ -69,7 +70,7 @@ namespace AdministrationTool
             backgroundWorker.DoWork += BackgroundWorker_DoWork;
             backgroundWorker.RunWorkerCompleted += BackgroundWorker_RunWorkerCompleted;
 
-            backgroundWorker.RunWorkerAsync();
+            Load += (sender, e) => backgroundWorker.RunWorkerAsync();
 
             //set texts
             backupRestoreGroupBox.Text = Resource1.AdminTool_BackupRestoreGroupBox;
@@ -210,9 +211,9 @@ namespace AdministrationTool
                                     // Use "Used pages=" to get the used size of the volume
                                     if (volumeAttributes.Length >= 6)
                                     {
-                                        string usedPages = volumeAttributes[2].Split('=')[1].Trim();
                                         try
                                         {
+                                            string usedPages = volumeAttributes[2].Split('=')[1].Trim();
                                             // A page holds 8 KB, as for the cache size, so the MB
                                             // shown below equal used pages * 8 / 1024 with the
                                             // remainder dropped: 384 pages show 3 MB.
@@ -256,21 +257,25 @@ namespace AdministrationTool
                 }
                 catch
                 {
-                    lastTimeLabel.Visible = true;
+                    Invoke(new MethodInvoker(() => lastTimeLabel.Visible = true));
                     Log.Error("BackgroundWorker_DoWork", " Didn't received the DB estimation from EntMgr.");
                     estimatedDays = -1;
                 }
 
-                if (estimatedDays >= 0)
+                // The controls belong to the UI thread, so they are changed through Invoke.
+                Invoke(new MethodInvoker(() =>
                 {
-                    lastTimeTextBox.Text = estimatedDays.ToString();
-                    lastTimeLabel.Visible = false;
-                }
-                else
-                {
-                    lastTimeLabel.Visible = true;
-                    lastTimeTextBox.Text = "";
-                }
+                    if (estimatedDays >= 0)
+                    {
+                        lastTimeTextBox.Text = estimatedDays.ToString();
+                        lastTimeLabel.Visible = false;
+                    }
+                    else
+                    {
+                        lastTimeLabel.Visible = true;
+                        lastTimeTextBox.Text = "";
+                    }
+                }));
             }
             catch (Exception)
             {
@@ -345,12 +350,12 @@ namespace AdministrationTool
                         {
                             Directory.Delete(pMaxDBRestore.TempDir, true);
                         }
+                    }
 
-                        // Remove the temp file decrypted
-                        if (Path.GetExtension(openFileDialog.FileName) == ".7z" && File.Exists(unPackInfo.Item1))
-                        {
-                            File.Delete(unPackInfo.Item1);
-                        }
+                    // Remove the temp file decrypted, also when the restore was cancelled
+                    if (Path.GetExtension(openFileDialog.FileName) == ".7z" && File.Exists(unPackInfo.Item1))
+                    {
+                        File.Delete(unPackInfo.Item1);
                     }
                     pMaxDBRestore.Dispose();
                 }
@@ -380,8 +385,8 @@ namespace AdministrationTool
                     {
                         WindowStyle = ProcessWindowStyle.Hidden,
                         FileName = sevenZName,
-                        Arguments = "e " + "\"" + backupFile + "\"" + " -r -o\"" + tempFilePath.TrimEnd('\\') + "\" -p\"" +
-                             backupPassword + "\""
+                        Arguments = "e " + "\"" + backupFile + "\"" + " -r -o\"" + tempFilePath.TrimEnd('\\') + "\" -p" +
+                             SecurityPage.QuoteArgument(backupPassword)
                     };
                     var exeProcess = Process.Start(startInfo);
 

@@ -267,11 +267,11 @@ namespace AdministrationTool
                                             enoughSpace = false;
                                         }
                                     }
-                                    else
+                                    else if (zoneToBeAdded.MaxSize != -1)
                                     {
                                         // The new limit is at or below the stored data, so there
                                         // is no space check; the caller warns that recordings will
-                                        // be lost instead.
+                                        // be lost instead. Automatic size (-1) loses nothing.
                                         imageLost = true;
                                     }
                                 }
@@ -285,6 +285,10 @@ namespace AdministrationTool
                 catch
                 {
                     MessageBox.Show(Resource1.Zone_Dialog_Warning_Check_Size_Manually, Resource1.Common_Caption_Warn, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                }
+                finally
+                {
+                    waitDialog.Dispose();
                 }
             }
             else
@@ -412,9 +416,18 @@ namespace AdministrationTool
                     }
                     volume.Type = "standard";
                     bool imageLost;
-                    // The selected zone is replaced only after the space check passes. Where
-                    // recordings may be lost, the user must also answer Yes.
-                    if (CheckZoneSizeOfExistingZone(volume, selectedZone, out imageLost))
+                    // The selected zone is replaced only when no other zone has the path and the
+                    // space check passes. Where recordings may be lost, the user must also answer
+                    // Yes.
+                    if (Zones.Exists(z => z != selectedZone && z.Path.Equals(volume.Path)))
+                    {
+                        if (MessageBox.Show(Resource1.Zone_Dialog_Warning_Already_Exists, Resource1.Common_Caption_Warn, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.OK)
+                        {
+                            // OK retries with the same selected row; Cancel drops the change.
+                            EditZoneButton_Click(null, null);
+                        }
+                    }
+                    else if (CheckZoneSizeOfExistingZone(volume, selectedZone, out imageLost))
                     {
                         if (imageLost)
                         {

@@ -93,6 +93,7 @@ namespace AdministrationTool
                         catch
                         {
                             ErrorDuringAddVolume = true;
+                            process.Dispose();
                             return;
                         }
 
@@ -102,6 +103,7 @@ namespace AdministrationTool
                         {
                             ErrorDuringAddVolume = true;
                             Log.Error("AddVolumeMaxDBBackgroundWorker_DoWork", "Maximum count of volumes reached. Can't add another one.");
+                            process.Dispose();
                             return;
                         }
 

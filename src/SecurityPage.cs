@@ -143,6 +143,7 @@ namespace AdministrationTool
                 // Shown only on success; the failure path returns above.
                 CertificateInstructionDialog instructionDialog = new CertificateInstructionDialog();
                 instructionDialog.ShowDialog();
+                instructionDialog.Dispose();
             }
             catch(Exception ex)
             {

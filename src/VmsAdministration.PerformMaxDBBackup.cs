@@ -59,11 +59,12 @@ namespace AdministrationTool
           return;
         }
 
-        // Pattern is SeeTec_M_YYYYMMDD.HHMM.zip in local time, zero-padded. Two backups started in
-        // the same minute get the same name.
+        // Pattern is SeeTec_M_YYYYMMDD.HHMM.zip in local time, zero-padded, from one clock reading.
+        // Two backups started in the same minute get the same name.
+        DateTime now = DateTime.Now;
         string zipFileName =
-          string.Format("SeeTec_M_" + DateTime.Now.Year.ToString("0000") + DateTime.Now.Month.ToString("00") +
-                        DateTime.Now.Day.ToString("00") + "." + DateTime.Now.Hour.ToString("00") + DateTime.Now.Minute.ToString("00") +
+          string.Format("SeeTec_M_" + now.Year.ToString("0000") + now.Month.ToString("00") +
+                        now.Day.ToString("00") + "." + now.Hour.ToString("00") + now.Minute.ToString("00") +
                         ".zip");
         // 86400 seconds allows the backup up to 24 hours. The archive goes into the backup folder
         // under SolneDorDB.
@@ -79,8 +80,9 @@ namespace AdministrationTool
           this.ErrorDuringBackup = false;
         }
       }
-      catch (Exception)
+      catch (Exception ex)
       {
+        Log.Error(nameof(BackupMaxDBBackgroundWorker_DoWork), " Exception occured. " + ex.Message + " " + ex.StackTrace);
         this.ErrorDuringBackup = true;
       }
     }
@@ -178,7 +180,6 @@ namespace AdministrationTool
       // backupMaxDBBackgroundWorker
       // 
       this.backupMaxDBBackgroundWorker.WorkerReportsProgress = true;
-      this.backupMaxDBBackgroundWorker.RunWorkerCompleted += this.BackupMaxDBBackgroundWorker_RunWorkerCompleted;
       // 
       // PerformMaxDBBackup
       // 

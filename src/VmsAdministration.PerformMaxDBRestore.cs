@@ -59,6 +59,7 @@ namespace AdministrationTool
       bool isSplitted=false;
       bool isSplittedZipFile = false;
       FileStream newFile = null;
+      ZipInputStream zipStream = null;
       // 64 KiB copy buffer, shared by all entries.
       byte[] data = new byte[65536];
       int bytesRead;
@@ -103,7 +104,7 @@ namespace AdministrationTool
         {
           Log.Info(nameof(RestoreMaxDBBackgroundWorker_DoWork),
                    "Backup file found: " + this._restoreFile);
-          var zipStream = new ZipInputStream(new FileStream(this._restoreFile, FileMode.Open));
+          zipStream = new ZipInputStream(new FileStream(this._restoreFile, FileMode.Open));
           ZipEntry entry = zipStream.GetNextEntry();
           while (entry != null)
           {
@@ -116,8 +117,8 @@ namespace AdministrationTool
               isSplitted = true;
 
               // Extra data shorter than four bytes means the archive is unpacked as ordinary
-              // files. Otherwise byte 1 below 3 stops unpacking, and byte 3 equal to 1 selects
-              // split handling.
+              // files. Otherwise byte 1 below 3 ends the restore as failed, and byte 3 equal to 1
+              // selects split handling.
               if (entry.ExtraData != null && entry.ExtraData.Length >= 4)
               {
                 if (entry.ExtraData[1] < 3)
@@ -126,7 +127,8 @@ namespace AdministrationTool
                            "entry.ExtraData[1] must be < 3. Actual value: " +
                            entry.ExtraData[1].ToString());
                   this.ErrorDuringRestore = true;
-                  break;
+                  zipStream.Close();
+                  return;
                 }
 
                 if (entry.ExtraData[3] == 1)
@@ -138,10 +140,10 @@ namespace AdministrationTool
                   // Drops the four-character ".zip" extension, so "SeeTec_M_x.zip" becomes
                   // "SeeTec_M_x".
                   var name = info.Name.Substring(0, info.Name.Length - 4);
-                  // Append mode: every entry of a split archive is concatenated into this one
-                  // file. A file already present with that name is extended.
+                  // Every entry of a split archive is concatenated into this one file. A file
+                  // already present with that name, such as one left by a failed run, is replaced.
                   newFile = new FileStream(FileUtils.CombinePath(this.TempDir, name),
-                                           FileMode.Append);
+                                           FileMode.Create);
                 }
               }
             }
@@ -438,6 +440,8 @@ namespace AdministrationTool
 
       catch (Exception exc)
       {
+        newFile?.Close();
+        zipStream?.Close();
         this.ErrorDuringRestore = true;
         Log.Error(nameof(RestoreMaxDBBackgroundWorker_DoWork),
                   " Exception occured. " + exc.Message + " " + exc.StackTrace);

@@ -268,9 +268,11 @@ namespace AdministrationTool
                 }
 
                 MessageBox.Show(SolneDor.TextResources.Resource1.PasswordChange_PasswordChanged, SolneDor.TextResources.Resource1.Common_Caption_Info, MessageBoxButtons.OK);
+                dlg.Dispose();
                 return true;
             }
 
+            dlg.Dispose();
             return false;
         }
 
@@ -637,12 +639,10 @@ namespace AdministrationTool
                     tabpage.Text = tabpage.Text + "*";
                     break;
                 }
-                else
-                {
-                    this._configurationChanged = true;
-                    this.saveToolStripMenuItem.Enabled = true;
-                }
             }
+
+            this._configurationChanged = true;
+            this.saveToolStripMenuItem.Enabled = true;
         }
 
         private void Page_OnGeneralSetupPageChangedHandler()

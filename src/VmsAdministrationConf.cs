@@ -52,9 +52,9 @@ namespace AdministrationTool
         [System.Xml.Serialization.XmlIgnore]
         public CultureInfo Culture
         {
-            // An LCID below zero means no culture is chosen. Assigning null stores -1, so the
-            // getter then returns null.
-            get { return LCID < 0 ? null : new CultureInfo(LCID, false); }
+            // An LCID of zero (never set) or below means no culture is chosen. Assigning null
+            // stores -1, so the getter then returns null.
+            get { return LCID <= 0 ? null : new CultureInfo(LCID, false); }
             set { LCID = value != null ? value.LCID : -1; }
         }
 

@@ -172,11 +172,15 @@ namespace AdministrationTool.Configuration
         {
             bool isread = false;
             string coreConfPath = FileUtils.CombinePath(_installationDirectory, "conf", "core.conf.xml");
-            // Conf stays null when the file is absent, so callers must check the return value
-            // before reading Conf.
+            // Conf stays null when the file is absent or can't be loaded, so callers must check the
+            // return value before reading Conf.
             if (File.Exists(coreConfPath) == true)
             {
                 isread = ReadEntMgrConfiguration();
+                if (!isread)
+                {
+                    return false;
+                }
                 Log.Info(nameof(ReadEntConfiguration), " EntMgr configuration was read with following parameter:");
                 Log.Info(nameof(ReadEntConfiguration), " Location: " + coreConfPath);
                 Log.Info(nameof(ReadEntConfiguration), " Serverport: " + Convert.ToString(Conf.Serverport));
@@ -250,15 +254,12 @@ namespace AdministrationTool.Configuration
         public bool WriteEntConfiguration()
         {
             bool written = false;
-            // The result of WriteEntMgrConfiguration is ignored, so true here means only that the
-            // file existed when checked, not that it was stored.
             try
             {
                 string coreConfPath = FileUtils.CombinePath(_installationDirectory, "conf", "core.conf.xml");
                 if (File.Exists(coreConfPath))
                 {
-                    WriteEntMgrConfiguration();
-                    written = true;
+                    written = WriteEntMgrConfiguration();
                 }
             }
             catch (Exception ex)
@@ -360,14 +361,13 @@ namespace AdministrationTool.Configuration
 
                 // The walk covers the whole tree, so a matching element name at any depth sets the
                 // field, and a later match overwrites an earlier one.
+                result = true;
                 foreach (System.Xml.XmlNode mgrServerNode in node.ChildNodes)
                 {
-                    // The nested result is discarded: an exception in a child is logged there and
-                    // the parent still returns true, so only a failure at the root node yields
-                    // false.
-                    ReadConfigXml(mgrServerNode);
+                    // An exception in a child is logged there; the walk goes on, but the read then
+                    // reports false.
+                    result &= ReadConfigXml(mgrServerNode);
                 }
-                result = true;
             }
             catch (Exception ex)
             {
@@ -417,15 +417,13 @@ namespace AdministrationTool.Configuration
             {
                 node.InnerText = Convert.ToString(EntMgrPort);
             }
-            // With an empty Zones element the list is never written, so zones added in memory do
-            // not reach the file unless at least one zone element already exists.
-            if (node.Name.Equals("Zones", StringComparison.OrdinalIgnoreCase) && node.HasChildNodes)
+            if (node.Name.Equals("Zones", StringComparison.OrdinalIgnoreCase))
             {
                 // Only the first child of Zones is cloned as a template, so every written zone
                 // takes that child's name, attributes and any sub-elements other than Path,
                 // MaxSize and Type; zones that differed in those parts collapse to the first one's
-                // shape.
-                System.Xml.XmlNode single_zone_node = node.FirstChild.Clone();
+                // shape. An empty Zones element gets a plain Zone with these three.
+                System.Xml.XmlNode single_zone_node = node.HasChildNodes ? node.FirstChild.Clone() : CreateZoneNode(node.OwnerDocument);
                 // RemoveAll also drops attributes on the Zones element itself, not only its child
                 // nodes.
                 node.RemoveAll();
@@ -453,6 +451,16 @@ namespace AdministrationTool.Configuration
                 WriteConfigXml(mgrServerNode);
             }
         }
+        private static System.Xml.XmlNode CreateZoneNode(System.Xml.XmlDocument doc)
+        {
+            System.Xml.XmlNode zoneNode = doc.CreateElement("Zone");
+            foreach (string name in new[] { "Path", "MaxSize", "Type" })
+            {
+                zoneNode.AppendChild(doc.CreateElement(name));
+            }
+            return zoneNode;
+        }
+
         private void SetSingleZones(Zone zone, ref System.Xml.XmlNode node)
         {
             foreach (System.Xml.XmlNode child_node in node.ChildNodes)

@@ -37,6 +37,13 @@ namespace AdministrationTool.Tests
                 Assert.False(opc.ReadOPCConfiguration());
                 Assert.False(opc.WriteOPCConfiguration());
                 Assert.All(ConfFiles, file => Assert.False(File.Exists(Conf(file)), file));
+
+                // A core file that can't be loaded is neither read nor reported as written.
+                File.WriteAllText(Conf("core.conf.xml"), "not xml");
+                ent = new EntMgr();
+                Assert.False(ent.ReadEntConfiguration());
+                Assert.False(ent.WriteEntConfiguration());
+                Assert.Equal("not xml", File.ReadAllText(Conf("core.conf.xml")));
             });
         }
 

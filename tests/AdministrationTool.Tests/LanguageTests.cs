@@ -16,6 +16,9 @@ namespace AdministrationTool.Tests
         [Fact]
         public void DialogPresetFromTheStoredCultureGivesItBackAndAnotherChoiceIsStored()
         {
+            // A configuration whose LCID was never set has no culture chosen.
+            Assert.Null(new VmsAdministrationConf().Culture);
+
             // Stored LCID, the entry chosen next (Windows default, English, Deutsch), the LCID then stored.
             // 127 (invariant) is what a start under the C locale stores; the dialog shows it as Windows default.
             foreach (var (lcid, choice, stored) in new[] { (-1, 2, 1031), (1033, 0, -1), (1031, 1, 1033), (127, 1, 1033) })

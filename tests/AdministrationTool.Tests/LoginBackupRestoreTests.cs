@@ -111,23 +111,40 @@ namespace AdministrationTool.Tests
         }
 
         [Fact]
-        public void ReloadShowsTheEstimatedDaysWithoutAskingForALogOn()
+        public void LoadedPageShowsTheFiguresAndEstimatedDaysAndReloadShowsThemWithoutAskingForALogOn()
         {
             LoggedOn(guid =>
             {
+                // As under a debugger on Windows, a control's handle is then refused off its own thread.
+                Control.CheckForIllegalCrossThreadCalls = true;
+                using (var form = new Form())
                 using (var page = new MaxDbSetupPage())
                 {
-                    var days = TestEnvironment.Get<TextBox>(page, "lastTimeTextBox");
-                    // The page's own worker reads the estimation too; it is done once it shows 42.
-                    for (int i = 0; i < 200 && days.Text != "42"; i++)
+                    try
                     {
-                        Thread.Sleep(50);
-                    }
+                        var days = TestEnvironment.Get<TextBox>(page, "lastTimeTextBox");
+                        var worker = TestEnvironment.Get<System.ComponentModel.BackgroundWorker>(page, "backgroundWorker");
+                        Assert.False(worker.IsBusy);
+                        form.Controls.Add(page);
+                        form.Show();
+                        for (int i = 0; i < 200 && worker.IsBusy; i++)
+                        {
+                            Thread.Sleep(50);
+                            Application.DoEvents();
+                        }
 
-                    Edit(s => s.Replace("estimatedDays=\"42\"", "estimatedDays=\"7\""));
-                    TestEnvironment.Call(page, "ReloadButton_Click", null, EventArgs.Empty);
-                    Assert.Equal("7", days.Text);
-                    Assert.False(TestEnvironment.Get<Label>(page, "lastTimeLabel").Visible);
+                        Assert.Equal("512 MB", TestEnvironment.Get<Label>(page, "cacheSizeLabel").Text);
+                        Assert.Equal("42", days.Text);
+
+                        Edit(s => s.Replace("estimatedDays=\"42\"", "estimatedDays=\"7\""));
+                        TestEnvironment.Call(page, "ReloadButton_Click", null, EventArgs.Empty);
+                        Assert.Equal("7", days.Text);
+                        Assert.False(TestEnvironment.Get<Label>(page, "lastTimeLabel").Visible);
+                    }
+                    finally
+                    {
+                        Control.CheckForIllegalCrossThreadCalls = false;
+                    }
                 }
             });
         }
@@ -140,22 +157,77 @@ namespace AdministrationTool.Tests
             string zip = null;
             File.WriteAllText(disk2, "second volume");
             LoggedOn(guid => zip = Backup());
+            string split = Path.Combine(Path.GetTempPath(), "split.zip"), refused = Path.Combine(Path.GetTempPath(), "refused.zip");
+            string tempDir = new PerformMaxDBRestore(zip).TempDir;
             try
             {
                 File.WriteAllText(disk, "changed");
                 File.WriteAllText(disk2, "changed");
-                var dlg = new PerformMaxDBRestore(zip);
-                TestEnvironment.Call(dlg, "RestoreMaxDBBackgroundWorker_DoWork", null, null);
-                Assert.False(dlg.ErrorDuringRestore);
+                Assert.False(Restore(zip));
                 Assert.Equal(content, File.ReadAllBytes(disk));
                 Assert.Equal("second volume", File.ReadAllText(disk2));
-                Assert.False(Directory.Exists(dlg.TempDir));
+                Assert.False(Directory.Exists(tempDir));
+
+                byte[] medium;
+                using (var input = new ZipInputStream(File.OpenRead(zip)))
+                using (var bytes = new MemoryStream())
+                {
+                    input.GetNextEntry();
+                    input.CopyTo(bytes);
+                    medium = bytes.ToArray();
+                }
+
+                // A split backup (byte 3 of the first entry's extra data is 1) is joined into a new
+                // medium named after the archive, not onto the part of one that a failed run left.
+                var splitMark = new byte[260];
+                splitMark[1] = 3;
+                splitMark[3] = 1;
+                WriteZip(split, splitMark, medium.Take(100).ToArray(), medium.Skip(100).ToArray());
+                Directory.CreateDirectory(tempDir);
+                File.WriteAllBytes(Path.Combine(tempDir, "split"), medium.Take(100).ToArray());
+                File.WriteAllText(disk, "changed");
+                Assert.False(Restore(split));
+                Assert.Equal(content, File.ReadAllBytes(disk));
+
+                // Byte 1 below 3 refuses the archive: a medium already in the folder is not restored.
+                WriteZip(refused, new byte[] { 0, 1, 0, 0 }, medium);
+                Directory.CreateDirectory(tempDir);
+                File.WriteAllBytes(Path.Combine(tempDir, "left"), medium);
+                File.WriteAllText(disk, "changed");
+                Assert.True(Restore(refused));
+                Assert.Equal("changed", File.ReadAllText(disk));
             }
             finally
             {
                 File.WriteAllBytes(disk, content);
                 File.Delete(disk2);
                 File.Delete(zip);
+                File.Delete(split);
+                File.Delete(refused);
+                if (Directory.Exists(tempDir))
+                {
+                    Directory.Delete(tempDir, true);
+                }
+            }
+        }
+
+        // Runs the restore of the archive and gives back whether it failed.
+        private static bool Restore(string archive)
+        {
+            var dlg = new PerformMaxDBRestore(archive);
+            TestEnvironment.Call(dlg, "RestoreMaxDBBackgroundWorker_DoWork", null, null);
+            return dlg.ErrorDuringRestore;
+        }
+
+        private static void WriteZip(string file, byte[] firstExtraData, params byte[][] entries)
+        {
+            using (var output = new ZipOutputStream(File.Create(file)) { UseZip64 = UseZip64.Off })
+            {
+                for (int i = 0; i < entries.Length; i++)
+                {
+                    output.PutNextEntry(new ZipEntry("part" + i) { ExtraData = i == 0 ? firstExtraData : null });
+                    output.Write(entries[i], 0, entries[i].Length);
+                }
             }
         }
 

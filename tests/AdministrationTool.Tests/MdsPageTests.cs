@@ -97,13 +97,17 @@ namespace AdministrationTool.Tests
                 XDocument before = rest();
                 using (var form = new VmsAdministration())
                 {
+                    // The general tab is closed, so the recording service tab comes first.
+                    Call(form, "SchließenToolStripMenuItem_Click", null, EventArgs.Empty);
                     var tab = OpenMdsTab(form);
+                    Assert.Same(tab, Get<TabControl>(form, "tabControl1").TabPages[0]);
                     var page = Get<MultimediaDatabasePage>(form, "_mdsPage");
                     page.Zones.RemoveAt(1);
                     page.Zones.Add(new Zone { Path = "/rec/new", MaxSize = 1L << 30, Type = "standard" });
 
                     // The credentials box enables its fields; each change marks the tab.
                     page.userPasswordCheckBox.Checked = true;
+                    Assert.True(Get<bool>(form, "_configurationChanged"));
                     Assert.True(page.userTextBox.Enabled && page.passwordTextBox.Enabled && page.checkUserButton.Enabled);
                     page.userPasswordCheckBox.Checked = false;
                     Assert.False(page.userTextBox.Enabled || page.passwordTextBox.Enabled || page.checkUserButton.Enabled);
@@ -188,6 +192,17 @@ namespace AdministrationTool.Tests
                 again.ReadMdsConfiguration();
                 Assert.Equal(Zones(mgr.Zones), Zones(again.Zones));
                 Assert.Equal("h", again.EntMgrHost);
+
+                // An empty Zones element still takes the zones, each as a plain Zone.
+                File.WriteAllText(Conf("mds.conf.xml"), "<MDSConfiguration><Zones /></MDSConfiguration>");
+                var empty = new MDSMgr();
+                Assert.True(empty.ReadMdsConfiguration());
+                Assert.Empty(empty.Zones);
+                empty.Zones.AddRange(mgr.Zones);
+                Assert.True(empty.WriteMdsConfiguration());
+                again = new MDSMgr();
+                again.ReadMdsConfiguration();
+                Assert.Equal(Zones(mgr.Zones), Zones(again.Zones));
             });
         }
     }
