@@ -422,8 +422,12 @@ namespace AdministrationTool.Configuration
                 // Only the first child of Zones is cloned as a template, so every written zone
                 // takes that child's name, attributes and any sub-elements other than Path,
                 // MaxSize and Type; zones that differed in those parts collapse to the first one's
-                // shape. An empty Zones element gets a plain Zone with these three.
-                System.Xml.XmlNode single_zone_node = node.HasChildNodes ? node.FirstChild.Clone() : CreateZoneNode(node.OwnerDocument);
+                // shape. An empty Zones element first gets a plain Zone with these three.
+                if (!node.HasChildNodes)
+                {
+                    node.InnerXml = "<Zone><Path /><MaxSize /><Type /></Zone>";
+                }
+                System.Xml.XmlNode single_zone_node = node.FirstChild.Clone();
                 // RemoveAll also drops attributes on the Zones element itself, not only its child
                 // nodes.
                 node.RemoveAll();
@@ -451,16 +455,6 @@ namespace AdministrationTool.Configuration
                 WriteConfigXml(mgrServerNode);
             }
         }
-        private static System.Xml.XmlNode CreateZoneNode(System.Xml.XmlDocument doc)
-        {
-            System.Xml.XmlNode zoneNode = doc.CreateElement("Zone");
-            foreach (string name in new[] { "Path", "MaxSize", "Type" })
-            {
-                zoneNode.AppendChild(doc.CreateElement(name));
-            }
-            return zoneNode;
-        }
-
         private void SetSingleZones(Zone zone, ref System.Xml.XmlNode node)
         {
             foreach (System.Xml.XmlNode child_node in node.ChildNodes)
