@@ -38,7 +38,7 @@ namespace AdministrationTool
             this.InstallCertificateButton = new System.Windows.Forms.Button();
             this.BrowseButton = new System.Windows.Forms.Button();
             this.CertificatePathTextBox = new System.Windows.Forms.TextBox();
-            this.CertifcateLabel = new System.Windows.Forms.Label();
+            this.CertificateLabel = new System.Windows.Forms.Label();
             this.NetworkPasswordGroupBox.SuspendLayout();
             this.CustomerSpecificCertificateGroupBox.SuspendLayout();
             this.SuspendLayout();
@@ -71,7 +71,7 @@ namespace AdministrationTool
             this.CustomerSpecificCertificateGroupBox.Controls.Add(this.InstallCertificateButton);
             this.CustomerSpecificCertificateGroupBox.Controls.Add(this.BrowseButton);
             this.CustomerSpecificCertificateGroupBox.Controls.Add(this.CertificatePathTextBox);
-            this.CustomerSpecificCertificateGroupBox.Controls.Add(this.CertifcateLabel);
+            this.CustomerSpecificCertificateGroupBox.Controls.Add(this.CertificateLabel);
             this.CustomerSpecificCertificateGroupBox.ForeColor = System.Drawing.Color.Silver;
             this.CustomerSpecificCertificateGroupBox.Name = "CustomerSpecificCertificateGroupBox";
             this.CustomerSpecificCertificateGroupBox.TabStop = false;
@@ -85,7 +85,7 @@ namespace AdministrationTool
             // 
             resources.ApplyResources(this.ExportPasswordTextBox, "ExportPasswordTextBox");
             this.ExportPasswordTextBox.Name = "ExportPasswordTextBox";
-            this.ExportPasswordTextBox.TextChanged += new System.EventHandler(this.Enable_Or_Disable_BrowseButton);
+            this.ExportPasswordTextBox.TextChanged += new System.EventHandler(this.EnableOrDisableInstallCertificateButton);
             // 
             // InstallCertificateButton
             // 
@@ -105,12 +105,12 @@ namespace AdministrationTool
             // 
             resources.ApplyResources(this.CertificatePathTextBox, "CertificatePathTextBox");
             this.CertificatePathTextBox.Name = "CertificatePathTextBox";
-            this.CertificatePathTextBox.TextChanged += new System.EventHandler(this.Enable_Or_Disable_BrowseButton);
+            this.CertificatePathTextBox.TextChanged += new System.EventHandler(this.EnableOrDisableInstallCertificateButton);
             // 
-            // CertifcateLabel
+            // CertificateLabel
             // 
-            resources.ApplyResources(this.CertifcateLabel, "CertifcateLabel");
-            this.CertifcateLabel.Name = "CertifcateLabel";
+            resources.ApplyResources(this.CertificateLabel, "CertificateLabel");
+            this.CertificateLabel.Name = "CertificateLabel";
             // 
             // SecurityPage
             // 
@@ -136,7 +136,7 @@ namespace AdministrationTool
         public System.Windows.Forms.TextBox NetworkPasswordTextBox;
         public System.Windows.Forms.GroupBox CustomerSpecificCertificateGroupBox;
         public System.Windows.Forms.TextBox CertificatePathTextBox;
-        private System.Windows.Forms.Label CertifcateLabel;
+        private System.Windows.Forms.Label CertificateLabel;
         private System.Windows.Forms.Button BrowseButton;
         private System.Windows.Forms.Button InstallCertificateButton;
         public System.Windows.Forms.TextBox ExportPasswordTextBox;

@@ -36,7 +36,7 @@ namespace AdministrationTool
             NetworkPasswordTextBox.UseSystemPasswordChar = true;
             BrowseButton.Text = Resource1.AdminTool_Browse;
             InstallCertificateButton.Text = Resource1.AdminTool_InstallCertificate;
-            CertifcateLabel.Text = Resource1.AdminTool_Certificate_Path_Label;
+            CertificateLabel.Text = Resource1.AdminTool_Certificate_Path_Label;
             CustomerSpecificCertificateGroupBox.Text = Resource1.AdminTool_Customer_Sepecific_Certificate;
             ExportPasswordLabel.Text = Resource1.AdminTool_Export_Password_Label;
             ExportPasswordTextBox.UseSystemPasswordChar = true;
@@ -112,7 +112,7 @@ namespace AdministrationTool
                 LoadCertificate(inputCertificateFilePath);
 
                 // backup old certificate
-                CopyCertificateFile(_certificateFile, _certificateBackupFile);
+                MoveCertificateFile(_certificateFile, _certificateBackupFile);
 
                 // After the backup move, _certificateFile no longer exists, so keytool creates a
                 // new keystore instead of adding entries to the old one.
@@ -132,7 +132,7 @@ namespace AdministrationTool
                     Log.Error("InstallCertificateButton_Click", $"Import certificate keystore failed: {ex.Message}");
 
                     // restore previous certificate keystore
-                    CopyCertificateFile(_certificateBackupFile, _certificateFile);
+                    MoveCertificateFile(_certificateBackupFile, _certificateFile);
 
                     MessageBox.Show(Resource1.AdminTool_InstallCertificate_Failed,
                         Resource1.Common_Caption_Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -233,10 +233,10 @@ namespace AdministrationTool
         }
 
         /// <summary>
-        /// This moves rather than copies, so sourceFile is gone afterwards. If the source is
-        /// missing, the destination is left untouched.
+        /// sourceFile is gone afterwards. If the source is missing, the destination is left
+        /// untouched.
         /// </summary>
-        private void CopyCertificateFile(string sourceFile, string destinationFile)
+        private void MoveCertificateFile(string sourceFile, string destinationFile)
         {
             if (File.Exists(sourceFile))
             {
@@ -245,18 +245,17 @@ namespace AdministrationTool
             }
         }
 
-        private void RemoveCertificateFileIfExists(string sourceFile)
+        private void RemoveCertificateFileIfExists(string file)
         {
-            if (File.Exists(sourceFile))
+            if (File.Exists(file))
             {
-                File.Delete(sourceFile);
+                File.Delete(file);
             }
         }
 
-        private void Enable_Or_Disable_BrowseButton(object sender, EventArgs e)
+        private void EnableOrDisableInstallCertificateButton(object sender, EventArgs e)
         {
-            // Enables the install button, not Browse. Both text boxes call this, and any non-empty
-            // text counts, whitespace included.
+            // Both text boxes call this, and any non-empty text counts, whitespace included.
             InstallCertificateButton.Enabled = CertificatePathTextBox.Text.Length > 0 && ExportPasswordTextBox.Text.Length > 0;
         }
     }

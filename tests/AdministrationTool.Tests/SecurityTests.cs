@@ -136,7 +136,7 @@ namespace AdministrationTool.Tests
                 var page = Page(ExportPassword);
 
                 Call(page, "LoadCertificate", p12);
-                Call(page, "CopyCertificateFile", CertificateFile, BackupFile);
+                Call(page, "MoveCertificateFile", CertificateFile, BackupFile);
                 Call(page, "ImportCertificateKeyStore", p12, ExportPassword);
                 Call(page, "RemoveCertificateFileIfExists", BackupFile);
 
@@ -161,9 +161,9 @@ namespace AdministrationTool.Tests
 
                 Assert.Throws<TargetInvocationException>(() => Call(page, "LoadCertificate", p12));
 
-                Call(page, "CopyCertificateFile", CertificateFile, BackupFile);
+                Call(page, "MoveCertificateFile", CertificateFile, BackupFile);
                 Assert.Throws<TargetInvocationException>(() => Call(page, "ImportCertificateKeyStore", p12, "wrong"));
-                Call(page, "CopyCertificateFile", BackupFile, CertificateFile);
+                Call(page, "MoveCertificateFile", BackupFile, CertificateFile);
 
                 Assert.Equal("earlier keystore", File.ReadAllText(CertificateFile));
                 Assert.False(File.Exists(BackupFile));
