@@ -42,7 +42,7 @@ namespace AdministrationTool
         private Panel panelMinimize;
         private Panel panelClose;
         private ContextMenuStrip ContextMenuStripConfigPanel;
-        private System.Drawing.Point _mousepPosition;
+        private System.Drawing.Point _mousePosition;
 
         /// <summary>
         /// Verwendete Ressourcen bereinigen.

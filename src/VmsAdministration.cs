@@ -1300,7 +1300,7 @@ namespace AdministrationTool
             // Stores the negated grab point inside the panel. Adding it to the screen cursor
             // position in Panel2_MouseMove keeps that point under the cursor. For example, a grab
             // at (10,5) with the cursor at screen (300,200) puts the form at (290,195).
-            this._mousepPosition = new Point(-e.X, -e.Y);
+            this._mousePosition = new Point(-e.X, -e.Y);
         }
 
         private void Panel2_MouseMove(object sender, MouseEventArgs e)
@@ -1311,7 +1311,7 @@ namespace AdministrationTool
             }
 
             Point mousePos = Control.MousePosition;
-            mousePos.Offset(this._mousepPosition.X, this._mousepPosition.Y);
+            mousePos.Offset(this._mousePosition.X, this._mousePosition.Y);
             Location = mousePos;
         }
 
