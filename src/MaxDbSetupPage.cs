@@ -133,11 +133,11 @@ namespace AdministrationTool
         {
             try
             {
-                string aDbPath = Environment.GetEnvironmentVariable("SolneDorDB");
+                string dbPath = Environment.GetEnvironmentVariable("SolneDorDB");
 
-                if (!string.IsNullOrEmpty(aDbPath))
+                if (!string.IsNullOrEmpty(dbPath))
                 {
-                    string dbmCli = FileUtils.CombinePath(aDbPath, "programs", "pgm", "dbmcli.exe");
+                    string dbmCli = FileUtils.CombinePath(dbPath, "programs", "pgm", "dbmcli.exe");
                     if (File.Exists(dbmCli))
                     {
                         var proc = new Process();
@@ -148,8 +148,7 @@ namespace AdministrationTool
 
                         // Asks the database manager CLI for the CACHE_SIZE parameter; a nonzero
                         // exit code leaves the cache label on its error text.
-                        string arguments = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER param_directget CACHE_SIZE";
-                        proc.StartInfo.Arguments = arguments;
+                        proc.StartInfo.Arguments = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER param_directget CACHE_SIZE";
                         proc.Start();
 
                         var processOutput = new System.Text.StringBuilder();
@@ -183,8 +182,7 @@ namespace AdministrationTool
                         }
 
                         // read volumes information
-                        arguments = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER info data";
-                        proc.StartInfo.Arguments = arguments;
+                        proc.StartInfo.Arguments = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER info data";
                         proc.Start();
 
                         processOutput = new System.Text.StringBuilder();
@@ -509,8 +507,7 @@ namespace AdministrationTool
                 return;
             }
 
-            var volumeInf = new VolumeInfWriter();
-            var pMaxDBAddVolume = new PerformMaxDBAddVolume(Convert.ToInt32(sizeDBVolumeBox.Text), volumeInf);
+            var pMaxDBAddVolume = new PerformMaxDBAddVolume(intDbVolume, new VolumeInfWriter());
             pMaxDBAddVolume.ShowDialog();
 
             if (!pMaxDBAddVolume.Cancel)

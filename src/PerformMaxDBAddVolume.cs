@@ -54,32 +54,31 @@ namespace AdministrationTool
         {
             try
             {
-                string seeTecDbPath = Environment.GetEnvironmentVariable("SolneDorDB");
-                if (!string.IsNullOrEmpty(seeTecDbPath))
+                string dbPath = Environment.GetEnvironmentVariable("SolneDorDB");
+                if (!string.IsNullOrEmpty(dbPath))
                 {
-                    string dbmcli_File = FileUtils.CombinePath(seeTecDbPath, "programs", "pgm", "dbmcli.exe");
-                    if (File.Exists(dbmcli_File))
+                    string dbmcliFile = FileUtils.CombinePath(dbPath, "programs", "pgm", "dbmcli.exe");
+                    if (File.Exists(dbmcliFile))
                     {
                         Process process = new Process();
                         process.StartInfo.UseShellExecute = false;
                         process.StartInfo.CreateNoWindow = true;
-                        process.StartInfo.FileName = dbmcli_File;
+                        process.StartInfo.FileName = dbmcliFile;
                         process.StartInfo.RedirectStandardOutput = true;
 
-                        string[] diskFiles = Directory.GetFiles(seeTecDbPath, "DISKD*");
+                        string[] diskFiles = Directory.GetFiles(dbPath, "DISKD*");
                         // The next name follows the count of existing volume files: three DISKD
                         // files give "DISKD0004".
                         string newDiskFileName = string.Format("DISKD{0:0000}", diskFiles.Length + 1);
 
-                        string param1 = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER param_directget MAXDATAVOLUMES";
-                        process.StartInfo.Arguments = param1;
+                        process.StartInfo.Arguments = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER param_directget MAXDATAVOLUMES";
                         process.Start();
-                        StringBuilder param1_output = new StringBuilder();
+                        StringBuilder maxDataVolumesOutput = new StringBuilder();
                         // Reads output until the process exits; this query must finish before its
                         // exit code is read below.
                         do
                         {
-                            param1_output.Append(process.StandardOutput.ReadToEnd());
+                            maxDataVolumesOutput.Append(process.StandardOutput.ReadToEnd());
                         }
                         while (!process.HasExited);
 
@@ -88,7 +87,7 @@ namespace AdministrationTool
                         {
                             // The limit is taken as the second tab-separated field of the output.
                             // Any parse failure ends with an error.
-                            maxDataVolume = Convert.ToInt32(param1_output.ToString().Split('\t')[1].Trim());
+                            maxDataVolume = Convert.ToInt32(maxDataVolumesOutput.ToString().Split('\t')[1].Trim());
                         }
                         catch
                         {
@@ -111,21 +110,20 @@ namespace AdministrationTool
                         {
                             // Reuses the same Process with new arguments. The size argument is
                             // _dbSize × 1024 / 8, so 1024 gives 131072.
-                            param1 = string.Format("-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER db_addvolume DATA \"{0}\" F {1}", FileUtils.CombinePath(seeTecDbPath, newDiskFileName), _dbSize * 1024 / 8);
-                            process.StartInfo.Arguments = param1;
+                            process.StartInfo.Arguments = string.Format("-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER db_addvolume DATA \"{0}\" F {1}", FileUtils.CombinePath(dbPath, newDiskFileName), _dbSize * 1024 / 8);
                             process.Start();
                             process.WaitForExit();
 
                             if (process.ExitCode == 0)
                             {
-                                Log.Info(MethodBase.GetCurrentMethod().Name, String.Format(" Added a new volume with: {0} {1}", FileUtils.CombinePath(seeTecDbPath, newDiskFileName), _dbSize * 1024 / 8));
+                                Log.Info(MethodBase.GetCurrentMethod().Name, String.Format(" Added a new volume with: {0} {1}", FileUtils.CombinePath(dbPath, newDiskFileName), _dbSize * 1024 / 8));
                                 ErrorDuringAddVolume = false;
 
-                                string path = FileUtils.CombinePath(seeTecDbPath, "volume.inf");
+                                string path = FileUtils.CombinePath(dbPath, "volume.inf");
                                 // Written only after dbmcli reports success, e.g. "\DISKD0004 F
                                 // 131072".
-                                string zoneText = string.Format("\\{0} F {1}", newDiskFileName, _dbSize * 1024 / 8);
-                                _volumeInfWriter.Write(path, zoneText);
+                                string volumeEntry = string.Format("\\{0} F {1}", newDiskFileName, _dbSize * 1024 / 8);
+                                _volumeInfWriter.Write(path, volumeEntry);
                                 Log.Info(MethodBase.GetCurrentMethod().Name, " volume.inf wrote successfully.");
                             }
                         }

@@ -51,10 +51,10 @@ namespace AdministrationTool
     {
       try
       {
-        string seeTecDb = Environment.GetEnvironmentVariable("SolneDorDB");
+        string dbPath = Environment.GetEnvironmentVariable("SolneDorDB");
 
         // Returns without touching ErrorDuringBackup, which therefore stays true.
-        if (string.IsNullOrEmpty(seeTecDb) || !File.Exists(FileUtils.CombinePath(seeTecDb, "programs", "pgm", "dbmcli.exe")))
+        if (string.IsNullOrEmpty(dbPath) || !File.Exists(FileUtils.CombinePath(dbPath, "programs", "pgm", "dbmcli.exe")))
         {
           return;
         }
@@ -63,9 +63,9 @@ namespace AdministrationTool
         // Two backups started in the same minute get the same name.
         DateTime now = DateTime.Now;
         string zipFileName =
-          string.Format("SeeTec_M_" + now.Year.ToString("0000") + now.Month.ToString("00") +
-                        now.Day.ToString("00") + "." + now.Hour.ToString("00") + now.Minute.ToString("00") +
-                        ".zip");
+          "SeeTec_M_" + now.Year.ToString("0000") + now.Month.ToString("00") +
+          now.Day.ToString("00") + "." + now.Hour.ToString("00") + now.Minute.ToString("00") +
+          ".zip";
         // 86400 seconds allows the backup up to 24 hours. The archive goes into the backup folder
         // under SolneDorDB.
         Error error = InstallationManager.GetInstance().GetInstallation(VmsAdministration.InstallationGuid).EntityAgent.StartBackup(FileUtils.CombinePath(Environment.GetEnvironmentVariable("SolneDorDB"),

@@ -56,7 +56,7 @@ namespace AdministrationTool
 
     private void RestoreMaxDBBackgroundWorker_DoWork(object sender, DoWorkEventArgs e)
     {
-      bool isSplitted=false;
+      bool firstEntryChecked = false;
       bool isSplittedZipFile = false;
       FileStream newFile = null;
       ZipInputStream zipStream = null;
@@ -67,16 +67,16 @@ namespace AdministrationTool
       #region unzip
       try
       {
-        string seeTecDb = Environment.GetEnvironmentVariable("SolneDorDB");
+        string dbPath = Environment.GetEnvironmentVariable("SolneDorDB");
 
-        if (string.IsNullOrEmpty(seeTecDb))
+        if (string.IsNullOrEmpty(dbPath))
         {
           Log.Error(nameof(RestoreMaxDBBackgroundWorker_DoWork),
                   "Path to database is null or empty.");
           return;
         }
 
-        string dbmcli = FileUtils.CombinePath(seeTecDb, "programs", "pgm", "dbmcli.exe");
+        string dbmcli = FileUtils.CombinePath(dbPath, "programs", "pgm", "dbmcli.exe");
 
         if (!File.Exists(dbmcli))
         {
@@ -108,13 +108,12 @@ namespace AdministrationTool
           ZipEntry entry = zipStream.GetNextEntry();
           while (entry != null)
           {
-            // Only the first entry's extra data is inspected. isSplitted just marks that check as
-            // done.
-            if (!isSplitted)
+            // Only the first entry's extra data is inspected.
+            if (!firstEntryChecked)
             {
               Log.Info(nameof(RestoreMaxDBBackgroundWorker_DoWork),
                        "Checking archive if it is a split archive.");
-              isSplitted = true;
+              firstEntryChecked = true;
 
               // Extra data shorter than four bytes means the archive is unpacked as ordinary
               // files. Otherwise byte 1 below 3 ends the restore as failed, and byte 3 equal to 1
@@ -221,10 +220,8 @@ namespace AdministrationTool
         // Only the first listed file is registered. With several files in TempDir, the choice
         // depends on the order GetFiles returns.
         var backupFilePath = backupFiles[0];
-        var addMedium =  "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER medium_put completeF \"" +
-                        backupFilePath + "\"" + " FILE DATA 0 8 YES";
-        process.StartInfo.Arguments =
-          addMedium;
+        process.StartInfo.Arguments = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER medium_put completeF \"" +
+                                      backupFilePath + "\"" + " FILE DATA 0 8 YES";
 
         // The same Process object is reused. Each Start launches a new dbmcli with the current
         // Arguments.
@@ -251,10 +248,8 @@ namespace AdministrationTool
 
         #region recover maxDB
 
-        var restoreParamArguments = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER -uUTL -i \"" +
+        process.StartInfo.Arguments = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER -uUTL -i \"" +
           FileUtils.CombinePath(TempDir, "recover.param") + "\"";
-
-        process.StartInfo.Arguments = restoreParamArguments;
         process.Start();
         process.WaitForExit();
 
@@ -302,9 +297,7 @@ namespace AdministrationTool
         #endregion
 
         #region set Log rights
-        var setLogAuto = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER util_execute SET LOG AUTO OVERWRITE ON";
-
-        process.StartInfo.Arguments = setLogAuto;
+        process.StartInfo.Arguments = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER util_execute SET LOG AUTO OVERWRITE ON";
         process.Start();
         process.WaitForExit();
 
@@ -323,9 +316,7 @@ namespace AdministrationTool
         #endregion
 
         #region Mark the database as online
-        var setDbOnline = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER db_online";
-
-        process.StartInfo.Arguments = setDbOnline;
+        process.StartInfo.Arguments = "-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER db_online";
         process.Start();
         process.WaitForExit();
 
@@ -428,7 +419,7 @@ namespace AdministrationTool
         this.ErrorDuringRestore = false;
         #endregion
 
-        #region delete temporary folter
+        #region delete temporary folder
         if (Directory.Exists(this.TempDir))
         {
           Log.Info(nameof(RestoreMaxDBBackgroundWorker_DoWork),

@@ -42,14 +42,14 @@ namespace AdministrationTool
     {
       try
       {
-        string seeTecDb = Environment.GetEnvironmentVariable("SolneDorDB");
+        string dbPath = Environment.GetEnvironmentVariable("SolneDorDB");
         // Missing SolneDorDB or dbmcli.exe returns quietly, with no log entry.
-        if (string.IsNullOrEmpty(seeTecDb))
+        if (string.IsNullOrEmpty(dbPath))
         {
           return;
         }
 
-        string dbmcli = FileUtils.CombinePath(seeTecDb, "programs", "pgm", "dbmcli.exe");
+        string dbmcli = FileUtils.CombinePath(dbPath, "programs", "pgm", "dbmcli.exe");
         if (!File.Exists(dbmcli))
         {
           return;
@@ -68,10 +68,8 @@ namespace AdministrationTool
 
         // Converts MB to 8 KB pages with integer math on long. For example, 512 MB becomes 512 *
         // 1024 / 8 = 65536 pages, and 1 MB becomes 128.
-        var setCacheSize =
+        process.StartInfo.Arguments =
           $"-d SolneDor -u dbm,DBM_PASSWORD_PLACEHOLDER param_directput CACHE_SIZE {this._cacheSize * 1024 / 8}";
-
-        process.StartInfo.Arguments = setCacheSize;
         process.Start();
         process.WaitForExit();
         if (process.ExitCode == 0)
