@@ -118,11 +118,11 @@ namespace AdministrationTool
                     OPCPort = Convert.ToInt32(node.InnerText);
                 }
 
-                foreach (XmlNode node1 in node.ChildNodes)
+                foreach (XmlNode childNode in node.ChildNodes)
                 {
                     // The && short-circuits, so after the first failing child the remaining
                     // siblings are not read.
-                    ok = ok && ReadConfigXml(node1);
+                    ok = ok && ReadConfigXml(childNode);
                 }
             }
             catch (Exception ex)
@@ -160,9 +160,9 @@ namespace AdministrationTool
                 node.InnerText = Convert.ToString(OPCPort);
             }
 
-            foreach (XmlNode node1 in node.ChildNodes)
+            foreach (XmlNode childNode in node.ChildNodes)
             {
-                WriteConfigXml(node1);
+                WriteConfigXml(childNode);
             }
         }
 

@@ -85,11 +85,11 @@ namespace AdministrationTool.Configuration
                     ServerAddress = node.InnerText;
                 }
 
-                foreach (XmlNode xNodeChild in node.ChildNodes)
+                foreach (XmlNode childNode in node.ChildNodes)
                 {
                     // Child results are discarded: a child that fails is logged and its siblings
                     // are still read, while the top-level call still returns true.
-                    ReadConfigXml(xNodeChild);
+                    ReadConfigXml(childNode);
                 }
 
                 result = true;
@@ -126,9 +126,9 @@ namespace AdministrationTool.Configuration
                 node.InnerText = Convert.ToString(ServerAddress);
             }
 
-            foreach (XmlNode xNodeChild in node.ChildNodes)
+            foreach (XmlNode childNode in node.ChildNodes)
             {
-                WriteConfigXml(xNodeChild);
+                WriteConfigXml(childNode);
             }
         }
 
@@ -157,9 +157,9 @@ namespace AdministrationTool.Configuration
                         Boolean found = false;
                         if (xmldoc.DocumentElement != null)
                         {
-                            foreach (XmlNode equipment in xmldoc.DocumentElement.ChildNodes)
+                            foreach (XmlNode childNode in xmldoc.DocumentElement.ChildNodes)
                             {
-                                if (equipment.Name.Equals("ServerAddress"))
+                                if (childNode.Name.Equals("ServerAddress"))
                                 {
                                     found = true;
                                     break;
@@ -185,11 +185,11 @@ namespace AdministrationTool.Configuration
                         XmlNode foundNode = null;
                         if (xmldoc.DocumentElement != null)
                         {
-                            foreach (XmlNode equipment in xmldoc.DocumentElement.ChildNodes)
+                            foreach (XmlNode childNode in xmldoc.DocumentElement.ChildNodes)
                             {
-                                if (equipment.Name.Equals("ServerAddress"))
+                                if (childNode.Name.Equals("ServerAddress"))
                                 {
-                                    foundNode = equipment;
+                                    foundNode = childNode;
                                     break;
                                 }
                             }

@@ -8,7 +8,7 @@ using AdministrationTool.DataAccess;
 namespace AdministrationTool.Configuration
 {
     /// <summary>
-    /// The entity manger configuration.
+    /// The entity manager configuration.
     /// </summary>
     public class EntityManager
     {
@@ -133,9 +133,9 @@ namespace AdministrationTool.Configuration
         }
 
         /// <summary>
-        /// Loads the entity manger configuration from file.
+        /// Loads the entity manager configuration from file.
         /// </summary>
-        /// <returns>the entity manger config</returns>
+        /// <returns>the entity manager config</returns>
         public static EntityManager Load()
         {
             // Conf is not updated by this call; the loaded instance is only returned.
@@ -174,7 +174,7 @@ namespace AdministrationTool.Configuration
             string coreConfPath = FileUtils.CombinePath(_installationDirectory, "conf", "core.conf.xml");
             // Conf stays null when the file is absent or can't be loaded, so callers must check the
             // return value before reading Conf.
-            if (File.Exists(coreConfPath) == true)
+            if (File.Exists(coreConfPath))
             {
                 isread = ReadEntMgrConfiguration();
                 if (!isread)
@@ -249,7 +249,7 @@ namespace AdministrationTool.Configuration
         }
         /// <summary>
         /// 
-        ///  <returns>true if the configuration was successfully written; false otherwiese</returns>
+        ///  <returns>true if the configuration was successfully written; false otherwise</returns>
         /// </summary>
         public bool WriteEntConfiguration()
         {
@@ -305,7 +305,7 @@ namespace AdministrationTool.Configuration
         {
             var isread = false;
             string mdsConfPath = FileUtils.CombinePath(_installationDirectory, "conf", "mds.conf.xml");
-            if (File.Exists(mdsConfPath) == true)
+            if (File.Exists(mdsConfPath))
             {
                 var doc = new System.Xml.XmlDataDocument();
                 doc.Load(mdsConfPath);
@@ -343,9 +343,9 @@ namespace AdministrationTool.Configuration
                 }
                 if (node.Name.Equals("Zones", StringComparison.OrdinalIgnoreCase) && node.HasChildNodes)
                 {
-                    foreach (System.Xml.XmlNode single_zone in node.ChildNodes)
+                    foreach (System.Xml.XmlNode zoneNode in node.ChildNodes)
                     {
-                        ParseSingleZones(single_zone);
+                        ParseSingleZone(zoneNode);
                     }
                 }
                 if (node.Name.Equals("EntMgrSSLPort", StringComparison.OrdinalIgnoreCase))
@@ -362,11 +362,11 @@ namespace AdministrationTool.Configuration
                 // The walk covers the whole tree, so a matching element name at any depth sets the
                 // field, and a later match overwrites an earlier one.
                 result = true;
-                foreach (System.Xml.XmlNode mgrServerNode in node.ChildNodes)
+                foreach (System.Xml.XmlNode childNode in node.ChildNodes)
                 {
                     // An exception in a child is logged there; the walk goes on, but the read then
                     // reports false.
-                    result &= ReadConfigXml(mgrServerNode);
+                    result &= ReadConfigXml(childNode);
                 }
             }
             catch (Exception ex)
@@ -376,28 +376,28 @@ namespace AdministrationTool.Configuration
             }
             return result;
         }
-        private void ParseSingleZones(System.Xml.XmlNode node)
+        private void ParseSingleZone(System.Xml.XmlNode node)
         {
             // Zone elements without children, including whitespace-only ones, are skipped and add
             // no entry.
             if (node.HasChildNodes)
             {
                 var newZone = new Zone();
-                foreach (System.Xml.XmlNode child_node in node.ChildNodes)
+                foreach (System.Xml.XmlNode childNode in node.ChildNodes)
                 {
-                    if (child_node.Name.Equals("Path"))
+                    if (childNode.Name.Equals("Path"))
                     {
-                        newZone.Path = child_node.InnerText;
+                        newZone.Path = childNode.InnerText;
                     }
-                    if (child_node.Name.Equals("MaxSize"))
+                    if (childNode.Name.Equals("MaxSize"))
                     {
                         // Convert.ToInt64 throws on malformed text, and the exception propagates
                         // to ReadConfigXml; zones already added before it stay in the list.
-                        newZone.MaxSize = Convert.ToInt64(child_node.InnerText);
+                        newZone.MaxSize = Convert.ToInt64(childNode.InnerText);
                     }
-                    if (child_node.Name.Equals("Type"))
+                    if (childNode.Name.Equals("Type"))
                     {
-                        newZone.Type = child_node.InnerText;
+                        newZone.Type = childNode.InnerText;
                     }
                 }
                 // Zones is never cleared, so reading the configuration twice on the same instance
@@ -427,17 +427,17 @@ namespace AdministrationTool.Configuration
                 {
                     node.InnerXml = "<Zone><Path /><MaxSize /><Type /></Zone>";
                 }
-                System.Xml.XmlNode single_zone_node = node.FirstChild.Clone();
+                System.Xml.XmlNode zoneTemplate = node.FirstChild.Clone();
                 // RemoveAll also drops attributes on the Zones element itself, not only its child
                 // nodes.
                 node.RemoveAll();
-                foreach (var this_zone in Zones)
+                foreach (var zone in Zones)
                 {
                     // The template is refilled in place for each zone and cloned on append, so
                     // each appended node is an independent snapshot; appending the template itself
                     // would add the same node object each time.
-                    SetSingleZones(this_zone, ref single_zone_node);
-                    node.AppendChild(single_zone_node.Clone());
+                    SetSingleZone(zone, zoneTemplate);
+                    node.AppendChild(zoneTemplate.Clone());
                 }
             }
             if (node.Name.Equals("EntMgrSSLPort", StringComparison.OrdinalIgnoreCase))
@@ -450,33 +450,33 @@ namespace AdministrationTool.Configuration
             }
             // This recursion also walks the freshly rebuilt zone nodes; their child names are not
             // matched above, so the walk leaves them unchanged.
-            foreach (System.Xml.XmlNode mgrServerNode in node.ChildNodes)
+            foreach (System.Xml.XmlNode childNode in node.ChildNodes)
             {
-                WriteConfigXml(mgrServerNode);
+                WriteConfigXml(childNode);
             }
         }
-        private void SetSingleZones(Zone zone, ref System.Xml.XmlNode node)
+        private void SetSingleZone(Zone zone, System.Xml.XmlNode node)
         {
-            foreach (System.Xml.XmlNode child_node in node.ChildNodes)
+            foreach (System.Xml.XmlNode childNode in node.ChildNodes)
             {
-                if (child_node.Name.Equals("Path"))
+                if (childNode.Name.Equals("Path"))
                 {
-                    child_node.InnerText = zone.Path;
+                    childNode.InnerText = zone.Path;
                 }
-                if (child_node.Name.Equals("MaxSize"))
+                if (childNode.Name.Equals("MaxSize"))
                 {
-                    child_node.InnerText = Convert.ToString(zone.MaxSize);
+                    childNode.InnerText = Convert.ToString(zone.MaxSize);
                 }
-                if (child_node.Name.Equals("Type"))
+                if (childNode.Name.Equals("Type"))
                 {
-                    child_node.InnerText = zone.Type;
+                    childNode.InnerText = zone.Type;
                 }
             }
         }
 
         /// <summary>
         /// 
-        ///  <returns>true if the configuration was successfully written; false otherwiese</returns>
+        ///  <returns>true if the configuration was successfully written; false otherwise</returns>
         /// </summary>
         public bool WriteMdsConfiguration()
         {
@@ -484,7 +484,7 @@ namespace AdministrationTool.Configuration
             try
             {
                 string mdsConfPath = FileUtils.CombinePath(_installationDirectory, "conf", "mds.conf.xml");
-                if (File.Exists(mdsConfPath) == true)
+                if (File.Exists(mdsConfPath))
                 {
                     var doc = new System.Xml.XmlDataDocument();
                     doc.Load(mdsConfPath);
