@@ -98,7 +98,7 @@ namespace AdministrationTool
                 {
                     // Integer division shows whole gigabytes only: 5368709120 bytes shows as 5,
                     // and 1.5 GiB shows as 1.
-                    size = ((z.MaxSize /1024/1024/1024)).ToString();
+                    size = (z.MaxSize / 1024 / 1024 / 1024).ToString();
                 }
                 zoneListView.Items.Add(new ListViewItem(new string[] {z.Path, size}));
             }
@@ -127,7 +127,7 @@ namespace AdministrationTool
                 }
                 else
                 {
-                    size = ((z.MaxSize / 1024 / 1024 / 1024)).ToString();
+                    size = (z.MaxSize / 1024 / 1024 / 1024).ToString();
                 }
                 zoneListView.Items.Add(new ListViewItem(new string[] {z.Path, size}));
             }
@@ -404,22 +404,22 @@ namespace AdministrationTool
                 zoneDialog.ShowDialog();
                 if (zoneDialog.Ok)
                 {
-                    Zone volume = new Zone();
-                    volume.Path = zoneDialog.pathTextBox.Text;
+                    Zone editedZone = new Zone();
+                    editedZone.Path = zoneDialog.pathTextBox.Text;
                     if (zoneDialog.sizeAutomaticCheckBox.Checked)
                     {
-                        volume.MaxSize = -1;
+                        editedZone.MaxSize = -1;
                     }
                     else
                     {
-                        volume.MaxSize = Convert.ToInt64(zoneDialog.sizeTextBox.Text) * 1024 * 1024 * 1024;
+                        editedZone.MaxSize = Convert.ToInt64(zoneDialog.sizeTextBox.Text) * 1024 * 1024 * 1024;
                     }
-                    volume.Type = "standard";
+                    editedZone.Type = "standard";
                     bool imageLost;
                     // The selected zone is replaced only when no other zone has the path and the
                     // space check passes. Where recordings may be lost, the user must also answer
                     // Yes.
-                    if (Zones.Exists(z => z != selectedZone && z.Path.Equals(volume.Path)))
+                    if (Zones.Exists(z => z != selectedZone && z.Path.Equals(editedZone.Path)))
                     {
                         if (MessageBox.Show(Resource1.Zone_Dialog_Warning_Already_Exists, Resource1.Common_Caption_Warn, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.OK)
                         {
@@ -427,7 +427,7 @@ namespace AdministrationTool
                             EditZoneButton_Click(null, null);
                         }
                     }
-                    else if (CheckZoneSizeOfExistingZone(volume, selectedZone, out imageLost))
+                    else if (CheckZoneSizeOfExistingZone(editedZone, selectedZone, out imageLost))
                     {
                         if (imageLost)
                         {
@@ -436,7 +436,7 @@ namespace AdministrationTool
                                 // Remove followed by Add moves the edited zone to the end of the
                                 // list.
                                 Zones.Remove(selectedZone);
-                                Zones.Add(volume);
+                                Zones.Add(editedZone);
                                 UpdateZoneGroupBox();
                                 if (MultimediaDatabasePageChangedHandler != null)
                                 {
@@ -447,7 +447,7 @@ namespace AdministrationTool
                         else
                         {
                             Zones.Remove(selectedZone);
-                            Zones.Add(volume);
+                            Zones.Add(editedZone);
                             UpdateZoneGroupBox();
                             if (MultimediaDatabasePageChangedHandler != null)
                             {

@@ -185,7 +185,7 @@ namespace AdministrationTool
                 {
                     foreach (Control control in Controls)
                     {
-                        if ((Object)control != (Object)_textBoxName)
+                        if (control != _textBoxName)
                             control.TabIndex--;
                     }
                     _textBoxName.TabIndex = Controls.Count - 1;

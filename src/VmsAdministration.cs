@@ -284,7 +284,6 @@ namespace AdministrationTool
             InstallationFacade instFacade = InstallationManager.GetInstance().GetInstallation(installationID);
             // Leading and trailing whitespace is removed from both passwords. The second password
             // is passed as null when it is not used.
-            bool secure = useSecurePassword;
             string pass = password.Trim();
             string pass2 = usePassword2 ? password2.Trim() : null;
 
@@ -295,7 +294,7 @@ namespace AdministrationTool
             if (res.Result == SolneDor.Base.Error.OK)
             {
                 User user = res.ReturnValue;
-                user.ForceSecurePassword = secure;
+                user.ForceSecurePassword = useSecurePassword;
                 user.UpdateLastPassChange();
                 SolneDor.Base.Error err = instFacade.EntityAgent.SetEntity(user);
 

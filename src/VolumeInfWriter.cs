@@ -5,14 +5,14 @@ namespace AdministrationTool
 {
     public class VolumeInfWriter
     {
-        public void Write(string uri, string content)
+        public void Write(string path, string content)
         {
             // Both arguments are checked before any file access, so a null never creates or
             // touches the file.
-            if (uri == null)
+            if (path == null)
             {
                 throw new ArgumentNullException(
-                    nameof(uri));
+                    nameof(path));
             }
 
             if (content == null)
@@ -23,7 +23,7 @@ namespace AdministrationTool
 
             // Appends the content as one line plus a line break, creating the file if it is
             // missing; existing lines are kept, so repeated calls add duplicates.
-            File.AppendAllLines(uri, new[] { content });
+            File.AppendAllLines(path, new[] { content });
         }
     }
 }
