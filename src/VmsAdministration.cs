@@ -1055,13 +1055,13 @@ namespace AdministrationTool
 
             foreach (Configuration.Zone zone in this._mdsPage.Zones)
             {
-                var toBeAdd = new Configuration.Zone
+                var zoneToAdd = new Configuration.Zone
                 {
                     MaxSize = zone.MaxSize,
                     Path = zone.Path,
                     Type = zone.Type
                 };
-                Conf.MdsManager.Zones.Add(toBeAdd);
+                Conf.MdsManager.Zones.Add(zoneToAdd);
             }
 
             if (Conf.MdsMgrAvailable)

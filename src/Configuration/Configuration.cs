@@ -107,15 +107,15 @@ namespace AdministrationTool.Configuration
 
             try
             {
-                foreach (NetworkInterface niTmp in NetworkInterface.GetAllNetworkInterfaces())
+                foreach (NetworkInterface networkInterface in NetworkInterface.GetAllNetworkInterfaces())
                 {
-                    foreach (UnicastIPAddressInformation uIPaddress in niTmp.GetIPProperties().UnicastAddresses)
+                    foreach (UnicastIPAddressInformation unicastAddress in networkInterface.GetIPProperties().UnicastAddresses)
                     {
                         // Duplicates are detected by the address string, so the same address from
                         // DNS is not added twice.
-                        if (!IpAddresses.Contains(uIPaddress.Address.ToString()) && !IPAddress.IsLoopback(uIPaddress.Address))
+                        if (!IpAddresses.Contains(unicastAddress.Address.ToString()) && !IPAddress.IsLoopback(unicastAddress.Address))
                         {
-                            IpAddresses.Add(uIPaddress.Address.ToString());
+                            IpAddresses.Add(unicastAddress.Address.ToString());
                         }
                     }
                 }
